@@ -1,7 +1,6 @@
 using System.Collections.Generic;
 using UnityEngine;
 using UnityEngine.UI;
-using Com.IsartDigital.PlatformGameTest;
 using GooglePlayGames.BasicApi;
 using UnityEngine.SocialPlatforms;
 

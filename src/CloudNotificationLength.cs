@@ -1,0 +1,5 @@
+public enum CloudNotificationLength
+{
+    NORMAL,
+    LONG
+}

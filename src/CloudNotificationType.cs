@@ -1,0 +1,6 @@
+public enum CloudNotificationType
+{
+    POSITIVE,
+    IDLE,
+    NEGATIVE
+}

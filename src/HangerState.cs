@@ -1,0 +1,6 @@
+public enum HangerState
+{
+    IDLE,
+    BLINKING,
+    FADEOUT
+}

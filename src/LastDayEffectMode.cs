@@ -1,0 +1,6 @@
+public enum LastDayEffectMode
+{
+    Linear,
+    Square,
+    Cosine
+}

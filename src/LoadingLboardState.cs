@@ -1,0 +1,5 @@
+public enum LoadingLboardState
+{
+    IDLE,
+    FAILED
+}

@@ -1,0 +1,8 @@
+public enum MidnightEventTrigger
+{
+    INTERACTABLE_START,
+    INTERACTABLE_END,
+    WIPEABLE_START,
+    WIPEABLE_WIPED,
+    ZOOMIN_START
+}

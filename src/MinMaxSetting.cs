@@ -1,0 +1,5 @@
+public enum MinMaxSetting
+{
+    HIGHER_THAN_ONE,
+    LOWER_THAN_ONE
+}

@@ -1,0 +1,6 @@
+public enum MouseEventStatus
+{
+    NONE,
+    FIRST,
+    SUCCESIVE
+}

@@ -1,0 +1,5 @@
+public enum ResizeMode
+{
+    SCALE,
+    DELTA
+}

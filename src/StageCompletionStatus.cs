@@ -1,0 +1,6 @@
+public enum StageCompletionStatus
+{
+    LOCKED,
+    UNLOCKED,
+    COMPLETED
+}
