@@ -45,7 +45,7 @@ public static class Player
         float F(int i) => float.Parse(a[i], System.Globalization.CultureInfo.InvariantCulture);
         switch (a[0])
         {
-            case "wait": StubHost.Run(F(1)); break;
+            case "wait": StubHost.Run(F(1), a.Length > 2 ? F(2) : 1f / 60f); break; // wait S [frame seconds]
             case "key": Input.keysUp.Add(Enum.Parse<KeyCode>(a[1])); StubHost.Frame(); break;
             case "click": Click(Named(a, 1)); break;
             case "drag": Drag(Named(a, 1, 4), Floats(a, a.Length - 4)); break;
@@ -53,7 +53,10 @@ public static class Player
             case "pinch": Touch(Floats(a, 1)); break;
             case "send":
                 GameObject target = Find(a[1].Replace('_', ' '));
-                target.SendMessage(a[2], a.Length > 3 ? Arg(a[3]) : null);
+                // An activation track, a timeline reaching its end, else an animation or inspector event.
+                if (a[2] == "SetActive") target.SetActive(a[3] == "true");
+                else if (a[2] == "Stop" && target.GetComponent<UnityEngine.Playables.PlayableDirector>() is var director && director != null) director.Stop();
+                else target.SendMessage(a[2], a.Length > 3 ? Arg(a[3]) : null);
                 StubHost.Frame();
                 break;
             case "show": shown.Add(Show(Find(string.Join(" ", a.Skip(1))))); break;
@@ -73,16 +76,25 @@ public static class Player
     // A name may hold spaces: the words between the command and its numbers.
     static GameObject Named(string[] a, int from, int numbers = 0) => Find(string.Join(" ", a.Skip(from).Take(a.Length - from - numbers)));
 
-    /// <summary>An active object by name or path, else any object of that name.</summary>
-    public static GameObject Find(string name) =>
-        GameObject.Find(name) ?? StubHost.Objects().FirstOrDefault(g => g.name == name) ?? throw new ArgumentException("no object named " + name);
+    /// <summary>An active object by name or path, else any object of that name; "NAME#N" is the N-th active one of that name.</summary>
+    public static GameObject Find(string name)
+    {
+        int hash = name.LastIndexOf('#');
+        if (hash > 0 && int.TryParse(name.Substring(hash + 1), out int n))
+            return StubHost.Objects().Where(g => g.activeInHierarchy && g.name == name.Substring(0, hash)).ElementAtOrDefault(n - 1)
+                ?? throw new ArgumentException("no object named " + name);
+        return GameObject.Find(name) ?? StubHost.Objects().FirstOrDefault(g => g.name == name) ?? throw new ArgumentException("no object named " + name);
+    }
 
     public static void Click(GameObject go)
     {
+        StubHost.Frame(); // as in Unity, a tap comes in a frame after the one that showed its target
         var data = new PointerEventData { position = ScreenPoint(go), pressPosition = ScreenPoint(go) };
+        foreach (var h in go.GetComponents<IPointerEnterHandler>()) h.OnPointerEnter(data); // a tap enters, presses, releases, leaves
         foreach (var h in go.GetComponents<IPointerDownHandler>()) h.OnPointerDown(data);
         foreach (var h in go.GetComponents<IPointerUpHandler>()) h.OnPointerUp(data);
         foreach (var h in go.GetComponents<IPointerClickHandler>()) h.OnPointerClick(data);
+        foreach (var h in go.GetComponents<IPointerExitHandler>()) h.OnPointerExit(data);
         Button button = go.GetComponent<Button>();
         if (button != null && button.interactable && button.isActiveAndEnabled) button.onClick.Invoke();
         StubHost.Frame();
@@ -142,7 +154,16 @@ public static class Player
     {
         string s = go.name + ": active=" + go.activeInHierarchy;
         Text text = go.GetComponent<Text>();
-        if (text != null) s += " text=\"" + text.text + "\"";
+        if (text != null) s += " text=\"" + text.text + "\" fontSize=" + text.fontSize;
+        if (go.transform is RectTransform rect) s += " pos=" + rect.anchoredPosition + (rect.sizeDelta.sqrMagnitude > 0f ? " size=" + rect.sizeDelta : "");
+        if (go.GetComponent<Camera>() is Camera cam) s += " at=" + go.transform.localPosition + " yaw=" + go.transform.eulerAngles.y.ToString("F0")
+            + (cam.orthographic ? " size=" + cam.orthographicSize.ToString("F2", System.Globalization.CultureInfo.InvariantCulture) : "");
+        if (go.GetComponent<Animator>()?.lastTrigger is string trigger) s += " trigger=" + trigger;
+        if (go.GetComponent<AudioSource>() is AudioSource au) s += " playing=" + au.isPlaying + (au.lastPlayed != null ? " lastClip=" + au.lastPlayed.name : "");
+        if (go.GetComponent<ParticleSystem>() is ParticleSystem ps) s += " startColor=" + ps.main.startColor.color + " shapeScale=" + ps.shape.scale;
+        if (go.GetComponent<UnityStandardAssets.ImageEffects.BlurOptimized>() is var blur && blur != null && blur.enabled)
+            s += " blurSize=" + blur.blurSize.ToString("F2", System.Globalization.CultureInfo.InvariantCulture) + " blurIterations=" + blur.blurIterations;
+        foreach (Behaviour b in go.GetComponents<Behaviour>()) if (!b.enabled) s += " " + b.GetType().Name + "=off";
         Color? color = go.GetComponent<Graphic>()?.color ?? go.GetComponent<SpriteRenderer>()?.color;
         if (color != null) s += " color=" + color;
         Button button = go.GetComponent<Button>();

@@ -44,10 +44,11 @@ namespace UnityEngine
 
         public Component AddComponent(Type type)
         {
-            if (type == typeof(RectTransform))
+            // A UI graphic brings its RectTransform, as Unity's RequireComponent does.
+            if (type == typeof(RectTransform) || typeof(UI.Graphic).IsAssignableFrom(type))
             {
                 if (!(transform is RectTransform)) StubHost.SwapToRect(this);
-                return transform;
+                if (type == typeof(RectTransform)) return transform;
             }
             var c = (Component)Activator.CreateInstance(type, true);
             c.gameObject = this;

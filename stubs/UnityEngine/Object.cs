@@ -80,6 +80,7 @@ namespace UnityEngine
             if (st is RectTransform sr && t is RectTransform r)
             {
                 r.sizeDelta = sr.sizeDelta; r.anchorMin = sr.anchorMin; r.anchorMax = sr.anchorMax; r.pivot = sr.pivot;
+                r.anchoredPosition = sr.anchoredPosition;
             }
             foreach (Component c in src.components)
                 if (!(c is Transform)) map[c] = go.AddComponent(c.GetType());

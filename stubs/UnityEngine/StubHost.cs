@@ -47,11 +47,15 @@ namespace UnityEngine
         /// <summary>Clears every object, timer and setting between runs (tests).</summary>
         public static void Reset()
         {
+            // The last run's objects count as destroyed, so singletons that hold them make new ones.
+            foreach (GameObject go in objects) { go.destroyed = true; go.components.ForEach(c => c.destroyed = true); }
+            Screen.width = 1080; Screen.height = 1920;
             objects.Clear(); coroutines.Clear(); invokes.Clear(); later.Clear(); toDestroy.Clear(); Log.Clear();
             pendingScene = null; Loading = false; fixedTime = 0f;
             Time.time = 0f; Time.frameCount = 0; Time.deltaTime = 0f;
             Input.Clear();
             PlayerPrefs.Reload();
+            GooglePlayGames.PlayGamesPlatform.Instance.SignOut(); // a new run starts signed out
         }
 
         /// <summary>Takes an object out of the scene: it is kept for Resources and Instantiate only.</summary>
@@ -106,17 +110,20 @@ namespace UnityEngine
             if (c is Behaviour b && b.enabled && c.gameObject.activeInHierarchy) Call(c, "OnEnable");
         }
 
-        internal static void AwakeTree(GameObject go)
+        // Awakes what has not awoken; on activation (enable) the components that had awoken get OnEnable again.
+        internal static void AwakeTree(GameObject go, bool enable = false)
         {
             if (!go.activeInHierarchy) return;
-            foreach (Component c in go.components.ToList()) AwakeComponent(c);
-            foreach (Transform t in go.transform.children.ToList()) AwakeTree(t.gameObject);
+            foreach (Component c in go.components.ToList())
+                if (enable && c.awoken && !c.destroyed && c is Behaviour b && b.enabled) Call(c, "OnEnable");
+                else AwakeComponent(c);
+            foreach (Transform t in go.transform.children.ToList()) AwakeTree(t.gameObject, enable);
         }
 
         internal static void ActivationChanged(GameObject go, bool nowActive)
         {
             if (Loading || go.isPrefab) return;
-            if (nowActive) { AwakeTree(go); return; }
+            if (nowActive) { AwakeTree(go, true); return; }
             foreach (GameObject g in go.GetComponentsInChildren<Transform>(true).Select(t => t.gameObject))
             {
                 foreach (Component c in g.components)

@@ -110,14 +110,24 @@ namespace UnityEngine
         }
     }
 
-    // anchoredPosition is kept in step with localPosition; the rect is sizeDelta around the pivot.
+    // anchoredPosition is kept as Unity keeps it, from the point the anchors mark in the parent's rect (the parent's
+    // centre by default), so children on a corner follow the parent's size; the rect is sizeDelta around the pivot.
     public class RectTransform : Transform
     {
         public Vector2 sizeDelta, anchorMin = new Vector2(0.5f, 0.5f), anchorMax = new Vector2(0.5f, 0.5f), pivot = new Vector2(0.5f, 0.5f);
+        Vector3 anchored;
+        Vector3 AnchorPoint()
+        {
+            if (!(_parent is RectTransform p)) return Vector3.zero;
+            Rect r = p.rect;
+            return new Vector3(r.x + (anchorMin.x + (anchorMax.x - anchorMin.x) * pivot.x) * r.width,
+                               r.y + (anchorMin.y + (anchorMax.y - anchorMin.y) * pivot.y) * r.height, 0f);
+        }
+        public override Vector3 localPosition { get => AnchorPoint() + anchored; set => anchored = value - AnchorPoint(); }
         public Vector2 anchoredPosition
         {
-            get => new Vector2(localPosition.x, localPosition.y);
-            set => localPosition = new Vector3(value.x, value.y, localPosition.z);
+            get => new Vector2(anchored.x, anchored.y);
+            set => anchored = new Vector3(value.x, value.y, anchored.z);
         }
         public Rect rect => new Rect(-pivot.x * sizeDelta.x, -pivot.y * sizeDelta.y, sizeDelta.x, sizeDelta.y);
     }
