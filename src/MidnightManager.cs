@@ -127,9 +127,9 @@ public class MidnightManager : MonoBehaviour
                 panel.GetComponent<Text>().text = textInfo.Text;
             }
 
-            // Wipeable lines report INTERACTABLE_START when shown, plain zoom-in lines report
+            // Wipeable lines report WIPEABLE_START when shown, plain zoom-in lines report
             // INTERACTABLE_END.
-            MidnightEventTrigger currentTrigger = isWipeable ? MidnightEventTrigger.INTERACTABLE_START : MidnightEventTrigger.INTERACTABLE_END;
+            MidnightEventTrigger currentTrigger = isWipeable ? MidnightEventTrigger.WIPEABLE_START : MidnightEventTrigger.INTERACTABLE_END;
             StartCoroutine(EnableGameObject(panel, textInfo.StartTime, currentTrigger, textInfo.Trigger));
             panel.transform.localPosition = GetRelativePosition(textInfo.Position);
 

@@ -205,7 +205,9 @@ namespace UnityEngine
             Time.time += dt;
             Time.frameCount++;
             foreach (Action a in later.ToList()) { later.Remove(a); a(); }
+            Time.deltaTime = Time.fixedDeltaTime; // inside FixedUpdate, deltaTime is the fixed step
             for (fixedTime += dt; fixedTime >= Time.fixedDeltaTime; fixedTime -= Time.fixedDeltaTime) Pass("FixedUpdate");
+            Time.deltaTime = dt;
             foreach (MonoBehaviour b in Live().Where(b => !b.started).ToList())
             {
                 b.started = true;
