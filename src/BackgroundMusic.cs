@@ -28,7 +28,7 @@ public class BackgroundMusic : MonoBehaviour
         {
             ASRC.volume = Mathf.Lerp(ASRC.volume, initialVolume * decreasingAmount, decreasingStep);
         }
-        else if (Mathf.Abs(initialVolume - ASRC.volume) > threshold)
+        else if (!jungVoiceState.activeInHierarchy && Mathf.Abs(initialVolume - ASRC.volume) > threshold)
         {
             ASRC.volume = Mathf.Lerp(ASRC.volume, initialVolume, decreasingStep);
         }

@@ -233,6 +233,8 @@ namespace UnityEngine
             {
                 string name = pendingScene is int index ? BuildScenes[index] : (string)pendingScene;
                 pendingScene = null;
+                // As Unity does for a scene left out of the build: it says so and the current scene stays.
+                if (!BuildScenes.Contains(name)) { Write("Scene '" + name + "' couldn't be loaded: it is not in the build"); return; }
                 foreach (GameObject go in Objects().Where(g => g.transform.parent == null && !g.keptOnLoad).ToList()) DestroyNow(go);
                 invokes.RemoveAll(i => !i.owner);
                 LoadScene(name);
