@@ -129,7 +129,7 @@ public static partial class Scenes
             cam.orthographic = true;
             cam.transform.localPosition = new Vector3(5f, 5f, -10f);
             Obj("Grid", world, typeof(SpriteRenderer));
-            Obj("Hint Parent", world);
+            Obj("Hint Parent", world).layer = LayerMask.NameToLayer("World" + n); // hint parts take its layer
         }
 
         GameObject scriptPanel = Ui("Script Panel", canvas.transform, typeof(Image), typeof(AudioSource));
@@ -192,6 +192,7 @@ public static partial class Scenes
         foreach (string source in new[] { "Goal Manager ASRC", "Goal Manager ASRC 2", "UI Open ASRC", "UI Close ASRC", "UI Done ASRC" })
             Obj(source, null, typeof(AudioSource));
         Obj("Background Music ASRC", null, typeof(AudioSource), typeof(Animator));
+        GPGSManager.GetInstance(); // the GPGS Manager the main menu keeps across scenes; made here when a stage is played first
 
         var uitm = gm.GetComponent<UITextManager>();
         uitm.basicUITextList = texts;
