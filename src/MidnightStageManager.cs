@@ -226,8 +226,9 @@ public class MidnightStageManager : StageManager
             return true;
         }
 
-        // Each non-final QA has three branches, so a file n levels deep checks up to 3^n paths,
-        // and a loop with no final QA never ends.
+        // Each non-final QA has three branches, so a file n levels deep checks up to 3^n paths.
+        // A path longer than the 1000 three-digit script numbers has looped and never ends.
+        if (trace.Length > 1000) return false;
         return GetFinalQA(mqam, nextQA, 1, trace + "1") && GetFinalQA(mqam, nextQA, 2, trace + "2") && GetFinalQA(mqam, nextQA, 3, trace + "3");
     }
 }
