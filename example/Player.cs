@@ -23,7 +23,8 @@ public static class Player
         {
             if (line.Trim().Length == 0 || line.TrimStart().StartsWith("#")) continue;
             Console.WriteLine("> " + line.Trim());
-            foreach (string output in Command(line)) Console.WriteLine(output);
+            try { foreach (string output in Command(line)) Console.WriteLine(output); }
+            catch (Exception e) { Console.WriteLine(e is ArgumentException ? e.Message : e.ToString()); } // as Unity's console logs it
         }
     }
 
@@ -154,7 +155,7 @@ public static class Player
     {
         string s = go.name + ": active=" + go.activeInHierarchy;
         Text text = go.GetComponent<Text>();
-        if (text != null) s += " text=\"" + text.text + "\" fontSize=" + text.fontSize;
+        if (text != null) s += " text=\"" + text.text + "\" fontSize=" + text.fontSize + (text.fontStyle != FontStyle.Normal ? " fontStyle=" + text.fontStyle : "");
         if (go.transform is RectTransform rect) s += " pos=" + rect.anchoredPosition + (rect.sizeDelta.sqrMagnitude > 0f ? " size=" + rect.sizeDelta : "");
         if (go.GetComponent<Camera>() is Camera cam) s += " at=" + go.transform.localPosition + " yaw=" + go.transform.eulerAngles.y.ToString("F0")
             + (cam.orthographic ? " size=" + cam.orthographicSize.ToString("F2", System.Globalization.CultureInfo.InvariantCulture) : "");

@@ -62,7 +62,11 @@ namespace UnityEngine
             while (!done)
             {
                 IEnumerator top = stack.Peek();
-                if (!top.MoveNext())
+                bool more;
+                // As in Unity, an exception ends only this coroutine, and is logged.
+                try { more = top.MoveNext(); }
+                catch (Exception e) { StubHost.Write("Exception in coroutine of " + owner.GetType().Name + ": " + e); done = true; return; }
+                if (!more)
                 {
                     stack.Pop();
                     if (stack.Count == 0) done = true;
