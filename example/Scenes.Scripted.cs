@@ -25,6 +25,7 @@ public static partial class Scenes
         {
             var m = Scripted<Stage102Manager>("Stage102", "Stage103");
             (m.scriptFileName, m.scriptText) = ("Stage102", TextOf("Script Text"));
+            Add<HintManager>(m.gameObject).hintFileName = "Stage102-Hint"; // a guide's Done shows the next hint line
             (m.firstGuidePanel, m.secondGuidePanel) = (Guide("First Guide Panel"), Guide("Second Guide Panel"));
         };
         builders["Stage103"] = () =>

@@ -33,7 +33,7 @@ public class ScriptedStageTests
     {
         Assert.True(Shown(panel));
         Assert.False(Touch);
-        Play.Run("click Guide Next Button", "click Guide Done Button");
+        Play.Run("click Guide Next Button", "click Guide Done Button", "wait 3");
         Assert.False(Shown(panel));
         Assert.True(Touch);
         Assert.True(Play.Get<Button>("Home Button").interactable);
@@ -71,6 +71,7 @@ public class ScriptedStageTests
     }
 
     // Stage102 opens its second guide on any first drop, Stage103 only on the first "Rectangle Overall" drop.
+    // Stage102 also has a HintManager: each guide's Done shows its next hint line.
     [Theory]
     [InlineData("Stage102", true)]
     [InlineData("Stage103", false)]
@@ -81,9 +82,11 @@ public class ScriptedStageTests
         TapThrough();
         Play.Run("wait 1");
         ReadGuide("First Guide Panel");
+        Assert.Equal(anyPiece, Text("Script Text") == "「Drag a piece from the shelf into a view.」");
         Play.Run(Drop(2, "Circle Overall"), "wait 0.6");
         Assert.Equal(anyPiece, Shown("Second Guide Panel"));
         if (anyPiece) ReadGuide("Second Guide Panel");
+        Assert.Equal(anyPiece, Text("Script Text") == "「Tap a piece, then drag its corner to resize it.」");
         Play.Run(Drop(3), "wait 0.6");
         Assert.Equal(!anyPiece, Shown("Second Guide Panel"));
     }
