@@ -10,10 +10,8 @@ namespace UnityEngine
     public class Camera : Behaviour
     {
         public bool orthographic;
-        public float orthographicSize = 5f, fieldOfView = 60f, nearClipPlane = 0.3f, farClipPlane = 1000f, depth;
+        public float orthographicSize = 5f, fieldOfView = 60f, nearClipPlane = 0.3f;
         public Rect rect = new Rect(0f, 0f, 1f, 1f);
-        public int cullingMask = -1;
-        public Color backgroundColor;
 
         public static Camera main
         {
@@ -63,7 +61,6 @@ namespace UnityEngine
     {
         public bool enabled = true;
         public int sortingOrder;
-        public Material material;
     }
 
     public class SpriteRenderer : Renderer

@@ -19,7 +19,6 @@ namespace UnityEngine
         public T GetComponentInChildren<T>(bool includeInactive = false) => gameObject.GetComponentInChildren<T>(includeInactive);
         public T[] GetComponentsInChildren<T>(bool includeInactive = false) => gameObject.GetComponentsInChildren<T>(includeInactive);
         public bool CompareTag(string t) => gameObject.tag == t;
-        public void SendMessage(string methodName, object value = null) => gameObject.SendMessage(methodName, value);
     }
 
     public class Behaviour : Component
@@ -44,7 +43,6 @@ namespace UnityEngine
         internal readonly float seconds;
         public WaitForSeconds(float seconds) { this.seconds = seconds; }
     }
-    public sealed class WaitForEndOfFrame : YieldInstruction { }
 
     public sealed class Coroutine : YieldInstruction
     {
@@ -93,15 +91,6 @@ namespace UnityEngine
             c.Step();
             return c;
         }
-        public Coroutine StartCoroutine(string methodName) =>
-            StartCoroutine((IEnumerator)StubHost.Find(GetType(), methodName).Invoke(this, null));
-        public void StopCoroutine(Coroutine routine) { if (routine != null) routine.done = true; }
-        public void StopCoroutine(IEnumerator routine)
-        {
-            foreach (Coroutine c in StubHost.coroutines)
-                if (c.owner == this && c.stack.Contains(routine)) c.done = true;
-        }
-        public void StopCoroutine(string methodName) => StopAllCoroutines();
         public void StopAllCoroutines()
         {
             foreach (Coroutine c in StubHost.coroutines)
@@ -109,8 +98,6 @@ namespace UnityEngine
         }
 
         public void Invoke(string methodName, float time) => StubHost.invokes.Add(new StubHost.Invocation { owner = this, method = methodName, time = Time.time + time });
-        public void CancelInvoke() => StubHost.invokes.RemoveAll(i => i.owner == this);
-        public void CancelInvoke(string methodName) => StubHost.invokes.RemoveAll(i => i.owner == this && i.method == methodName);
         public bool IsInvoking(string methodName) => StubHost.invokes.Exists(i => i.owner == this && i.method == methodName);
 
         public static void print(object message) => Debug.Log(message);

@@ -77,8 +77,6 @@ namespace UnityEngine
         }
 
         public void SendMessage(string methodName, object value = null) => StubHost.Send(this, methodName, value, true);
-        public void SendMessage(string methodName, SendMessageOptions options) => StubHost.Send(this, methodName, null, options == SendMessageOptions.RequireReceiver);
-        public void SendMessage(string methodName, object value, SendMessageOptions options) => StubHost.Send(this, methodName, value, options == SendMessageOptions.RequireReceiver);
 
         // Active objects only, by name or by a "Parent/Child" path.
         public static GameObject Find(string name)
@@ -100,10 +98,7 @@ namespace UnityEngine
         }
 
         public static GameObject FindGameObjectWithTag(string tag) => FindGameObjectsWithTag(tag).FirstOrDefault();
-        public static GameObject FindWithTag(string tag) => FindGameObjectWithTag(tag);
         public static GameObject[] FindGameObjectsWithTag(string tag) =>
             StubHost.Objects().Where(go => go.activeInHierarchy && go.tag == tag).ToArray();
     }
-
-    public enum SendMessageOptions { RequireReceiver, DontRequireReceiver }
 }

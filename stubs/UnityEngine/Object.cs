@@ -31,13 +31,6 @@ namespace UnityEngine
             if (go != null) go.transform.root.gameObject.keptOnLoad = true;
         }
 
-        public static T FindObjectOfType<T>() where T : Object
-        {
-            foreach (GameObject go in StubHost.Objects())
-                if (go.activeInHierarchy && go.GetComponent<T>() is T t) return t;
-            return null;
-        }
-
         public static Object Instantiate(Object original) => Clone(original, null, false, null);
         public static T Instantiate<T>(T original) where T : Object => (T)Clone(original, null, false, null);
         public static T Instantiate<T>(T original, Transform parent) where T : Object => (T)Clone(original, parent, false, null);

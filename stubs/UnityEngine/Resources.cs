@@ -14,8 +14,6 @@ namespace UnityEngine
 
     public class Texture : Object { }
     public class Texture2D : Texture { }
-    public class Font : Object { }
-    public class Material : Object { }
 
     public class Sprite : Object
     {

@@ -31,8 +31,7 @@ namespace UnityEngine
             Enum.TryParse(Environment.GetEnvironmentVariable("UNITY_STUB_LANGUAGE"), out SystemLanguage l) ? l : SystemLanguage.English;
         public static int targetFrameRate = -1;
         public static string identifier = "com.example.puzzle";
-        public static bool quitRequested;
-        public static void Quit() { quitRequested = true; StubHost.Write("[Application] Quit"); }
+        public static void Quit() => StubHost.Write("[Application] Quit");
         public static void OpenURL(string url) => StubHost.Write("[Application] OpenURL " + url);
     }
 
@@ -76,7 +75,6 @@ namespace UnityEngine
         public static implicit operator int(LayerMask m) => m.value;
         public static implicit operator LayerMask(int v) => new LayerMask { value = v };
         public static int NameToLayer(string name) => Array.IndexOf(names, name);
-        public static string LayerToName(int layer) => layer >= 0 && layer < names.Length ? names[layer] : "";
         public static int GetMask(params string[] layerNames)
         {
             int mask = 0;
