@@ -62,10 +62,10 @@ public class FPSCounter : MonoBehaviour
             if (!alertDisplayed && !isLastStage)
             {
                 fpsArr[index] = fps;
-                // Circular index; the average runs whenever index reaches the last slot, which
-                // also happens before the array has been filled the first time.
-                index = index < fpsArrSize - 1 ? index+1 : 0;
+                // Circular index; the average runs each time the last slot has been written, so
+                // only over a full array.
                 if(index == fpsArrSize - 1) AverageFPS(fpsArr);
+                index = index < fpsArrSize - 1 ? index+1 : 0;
             }
         }
     }

@@ -209,11 +209,11 @@ public class ItemOnShelf :
     }
     public void OnEndDrag(PointerEventData eventData)
     {
-        // Touch is released even when this drag never started, e.g. because stock was empty.
-        st.isTouchEnabled = true;
+        // Only a drag that started (and so locked touch) releases it.
         if (realItem == null || floatingItem == null) {
             return;
         }
+        st.isTouchEnabled = true;
 
         //END DRAGGING SOUND
         asrc.clip = SOUND_UNSELECT;

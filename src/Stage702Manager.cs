@@ -64,7 +64,7 @@ public class Stage702Manager : StageManager {
             eduColorManager.SetActive(true);
             backgroundASRC.Play();
         } else if (this.onEvent && !onEvent) {
-            // The prefix flag set on entry is not restored on exit.
+            scriptManager.useNormalPrefix = true;
             scriptManager.ChangeFontStyle(FontStyle.Normal);
             originalColorManager.SetActive(true);
             eduColorManager.SetActive(false);

@@ -190,7 +190,7 @@ public class ScriptedStageTests
         Assert.Equal(new Color(1f, 0.6f, 0.1f, 1f), Play.Get<Image>("Home Button").color);
         Assert.True(sound.isPlaying);
         Play.Run("click Script Overlay Panel", "wait 2.5", "click Script Overlay Panel", "wait 2.5");
-        Assert.Equal("The lesson is over. Back to work.", text.text.TrimEnd('_'));
+        Assert.Equal("> The lesson is over. Back to work.", text.text.TrimEnd('_'));
         Assert.Equal(FontStyle.Normal, text.fontStyle);
         Assert.True(Shown("Original Color Manager"));
         Assert.False(sound.isPlaying);

@@ -68,6 +68,11 @@ public class SmallPartsTests
         Play.Start("Tools", dir);
         Play.Run("wait 1");
         Assert.Null(GameObject.Find("FPS Counter"));
+
+        // A steady 21 frames a second is above the standard of 20: no notice.
+        Play.Start("Tools");
+        Play.Run("wait 45 0.047619");
+        Assert.False(PlayerPrefs.HasKey(SaveAndLoad.FRAME_DROP_ALERT));
     }
 
     [Fact]

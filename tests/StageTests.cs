@@ -36,6 +36,9 @@ public class StageTests
         Assert.StartsWith("> Another m", Text("Script Text"));
         Assert.True(Text("Script Text").Length < 20);
         Assert.False(Play.Get<ScreenTouch>("Game Manager").isTouchEnabled);
+        // Drags while the script types are refused, the second as the first.
+        Play.Run(Drop("Rectangle Overall", 2, 3, 3), Drop("Rectangle Overall", 2, 3, 3));
+        Assert.Equal("x3", Text("Rectangle Overall Slot/Item Count Text"));
         Play.Run("click Script Overlay Panel", "wait 0.1", "click Script Overlay Panel", "wait 3");
         Assert.Equal("> The top, the left and the front each ask for one square.", Text("Script Text"));
         Play.Run("click Script Overlay Panel", "wait 2.5");
