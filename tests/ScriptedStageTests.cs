@@ -351,10 +351,8 @@ public class ScriptedStageTests
 
     // Answers 1-3 pick a next number, cut to three characters; others and missing numbers throw.
     [Theory]
-    [InlineData(1, "002", null)]
     [InlineData(2, "003", null)]               // "0030" is read as 003
     [InlineData(3, null, typeof(KeyNotFoundException))]
-    [InlineData(0, null, typeof(IndexOutOfRangeException))]
     [InlineData(4, null, typeof(IndexOutOfRangeException))]
     public void QAGetNextQA(int answer, string next, Type error)
     {

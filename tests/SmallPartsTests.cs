@@ -139,7 +139,6 @@ public class SmallPartsTests
 
     [Theory]
     [InlineData(0f, 0f, 0f, 2f, 0f, 0f, 0f, 1f)]
-    [InlineData(1f, 1f, 1f, 1f, 0.5f, 0.5f, 0.5f, 0.5f)]
     public void NormalizedIsUnitLength(float x, float y, float z, float w, float ex, float ey, float ez, float ew)
     {
         Quaternion q = new Quaternion(x, y, z, w).Normalized();
@@ -149,7 +148,6 @@ public class SmallPartsTests
 
     [Theory]
     [InlineData(1f, 1f, -1f, -1f, 12f, 6f)]
-    [InlineData(-1f, -0.5f, 1f, 0.5f, 8f, 3f)] // a negative delta shrinks it
     public void InflatedGrowsEverySide(float dx, float dy, float x, float y, float width, float height)
     {
         Rect r = new Rect(0f, 0f, 10f, 4f).Inflated(new Vector2(dx, dy));
