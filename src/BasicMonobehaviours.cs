@@ -301,7 +301,7 @@ public class UICameraManager : MonoBehaviour
 [System.Serializable]
 public class UITextManager : MonoBehaviour
 {
-    public static string UI_TEXT_FILE_LOCATION = "UIText\\";
+    public static string UI_TEXT_FILE_LOCATION = "UIText/";
     public static string BASIC_UI_TEXT_TAG = "UI TEXT BASIC";
     public static string BASIC_UI_TEXT_FILE_NAME = "Basic_UI_Text";
 
@@ -406,7 +406,7 @@ public class UITextManager : MonoBehaviour
         Dictionary<string, string> textDict = new Dictionary<string, string>();
         // Each line has the form "key value": the key runs up to the first space, and a literal \n
         // in the value becomes a newline.
-        string rawText = ((TextAsset)Resources.Load(UI_TEXT_FILE_LOCATION + localization + "\\" + textFileName)).text;
+        string rawText = ((TextAsset)Resources.Load(UI_TEXT_FILE_LOCATION + localization + "/" + textFileName)).text;
         string[] rawDict = rawText.Substring(0, rawText.Length).Split('\n');
         for (int t = 0; t < rawDict.Length; t++)
         {

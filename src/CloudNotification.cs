@@ -35,7 +35,7 @@ public class CloudNotification : MonoBehaviour
     {
         // Same "key value" line format as the UI text files. A line with no space, or a duplicate
         // key, throws.
-        string rawText = ((TextAsset)Resources.Load(UITextManager.UI_TEXT_FILE_LOCATION + localization + "\\" + CLOUD_NOTI_FILE_NAME)).text;
+        string rawText = ((TextAsset)Resources.Load(UITextManager.UI_TEXT_FILE_LOCATION + localization + "/" + CLOUD_NOTI_FILE_NAME)).text;
         string[] rawDict = rawText.Substring(0, rawText.Length).Split('\n');
 
         dict = new Dictionary<string, string>();

@@ -30,7 +30,7 @@ public class EndingInsertionManager : MonoBehaviour
         string localization = SaveAndLoad.LoadDeserializedValue<string>(SaveAndLoad.LOCALIZATION);
         if (localization == null)
             localization = SaveAndLoad.LOCALIZATION_DEFAULT;
-        string textAssetData = ((TextAsset)Resources.Load(ScriptManager.SCRIPT_FILE_LOCATION + localization + "\\" + fileName)).text;
+        string textAssetData = ((TextAsset)Resources.Load(ScriptManager.SCRIPT_FILE_LOCATION + localization + "/" + fileName)).text;
         // One caption per line. Every line, including the last, must be a complete record.
         string[] data = textAssetData.Substring(0, textAssetData.Length ).Split('\n');
 

@@ -59,8 +59,8 @@ public class GoalManager : MonoBehaviour
         }
         // Throws if "Goal Manager ASRC" is missing from the scene.
         asrc = GameObject.Find("Goal Manager ASRC").GetComponent<AudioSource>();
-        SOUND_GOAL_ACHIEVED = Resources.Load<AudioClip>("Sounds\\Retro UI Sounds\\Accept\\ui_accept_1");
-        SOUND_GOAL_FAILED = Resources.Load<AudioClip>("Sounds\\Retro UI Sounds\\Error\\ui_error_4");
+        SOUND_GOAL_ACHIEVED = Resources.Load<AudioClip>("Sounds/Retro UI Sounds/Accept/ui_accept_1");
+        SOUND_GOAL_FAILED = Resources.Load<AudioClip>("Sounds/Retro UI Sounds/Error/ui_error_4");
 
         // Create arrays and load files
         InitializeStage();
@@ -362,7 +362,7 @@ public class GoalManager : MonoBehaviour
     private void LoadFileAsStage(string fileName)
     {
         // A missing stage file leaves every goal cell empty.
-        TextAsset textAsset = (TextAsset)Resources.Load("Stages\\" + fileName);
+        TextAsset textAsset = (TextAsset)Resources.Load("Stages/" + fileName);
 
         // Return if there is no such stage
         if (textAsset == null)
@@ -401,7 +401,7 @@ public class GoalManager : MonoBehaviour
                 string[] ICNames = line.Substring(5).Split(' ');
                 foreach (string ICName in ICNames)
                 {
-                    ItemComponent IC = new ItemComponent((Texture2D)Resources.Load("Textures\\IC\\" + ICName.Substring(0, 4)), ICName.Substring(0, 4));
+                    ItemComponent IC = new ItemComponent((Texture2D)Resources.Load("Textures/IC/" + ICName.Substring(0, 4)), ICName.Substring(0, 4));
                     GoalICCArray[worldNum].ICBPArray[row, col].ICList.Add(IC);
 
                 }

@@ -115,7 +115,7 @@ public abstract class Item : MonoBehaviour
     /// </summary>
     public void LoadFileAsItem(string fileName)
     {
-        TextAsset t = Resources.Load<TextAsset>("Items" + @"\" + fileName);
+        TextAsset t = Resources.Load<TextAsset>("Items" + "/" + fileName);
         string s = t.text;
         // Drops the last character, usually the trailing newline, so the split does not leave an
         // empty final line; a file without that character loses real data.
@@ -143,7 +143,7 @@ public abstract class Item : MonoBehaviour
 
                 foreach (string line2 in line.Substring(5).Split(' '))
                 {
-                    ItemComponent curITC = new ItemComponent(Resources.Load<Texture2D>(@"Textures\IC\" + line2.Substring(0, 4)), line2.Substring(0, 4));
+                    ItemComponent curITC = new ItemComponent(Resources.Load<Texture2D>("Textures/IC/" + line2.Substring(0, 4)), line2.Substring(0, 4));
                     ICCArray[curSizeToLoadIn].ICBPArray[posX, posY].ICList.Add(curITC);
                 }
             }

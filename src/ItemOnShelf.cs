@@ -76,9 +76,9 @@ public class ItemOnShelf :
         asrc = GetComponent<AudioSource>();
         // Clips are static, so every shelf item reloads and overwrites the same shared clips in
         // its own Start.
-        SOUND_SELECT = Resources.Load("Sounds\\Retro UI Sounds\\Select\\ui_select_1") as AudioClip;
-        SOUND_UNSELECT = Resources.Load("Sounds\\Retro UI Sounds\\Select\\ui_select_2") as AudioClip;
-        SOUND_EMPTY = Resources.Load("Sounds\\Retro UI Sounds\\Error\\ui_error_4") as AudioClip;
+        SOUND_SELECT = Resources.Load("Sounds/Retro UI Sounds/Select/ui_select_1") as AudioClip;
+        SOUND_UNSELECT = Resources.Load("Sounds/Retro UI Sounds/Select/ui_select_2") as AudioClip;
+        SOUND_EMPTY = Resources.Load("Sounds/Retro UI Sounds/Error/ui_error_4") as AudioClip;
         if (st == null || vm == null)
         {
             throw new System.NullReferenceException();

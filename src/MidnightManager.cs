@@ -163,7 +163,7 @@ public class MidnightManager : MonoBehaviour
             localization = SaveAndLoad.LOCALIZATION_DEFAULT;
         }
 
-        string itemText = ((TextAsset)Resources.Load(ScriptManager.SCRIPT_FILE_LOCATION + localization + "\\" + zoomInTextFile)).text;
+        string itemText = ((TextAsset)Resources.Load(ScriptManager.SCRIPT_FILE_LOCATION + localization + "/" + zoomInTextFile)).text;
         // Each line has the form "startTime/x/y/text", optionally prefixed by [TRIGGER]; x and y
         // are screen fractions.
         string[] lines = itemText.Substring(0, itemText.Length).Split(new[] { '\n' });
@@ -343,7 +343,7 @@ public class MidnightManager : MonoBehaviour
             localization = SaveAndLoad.LOCALIZATION_DEFAULT;
         }
 
-        string itemText = ((TextAsset)Resources.Load(ScriptManager.SCRIPT_FILE_LOCATION + localization + "\\" + interactableTextFile)).text;
+        string itemText = ((TextAsset)Resources.Load(ScriptManager.SCRIPT_FILE_LOCATION + localization + "/" + interactableTextFile)).text;
         string[] lines = itemText.Substring(0, itemText.Length).Split(new [] { '\n' });
 
         List<InteractableTextGroup> textGroupList = new List<InteractableTextGroup>();

@@ -49,7 +49,7 @@ public class MidnightQAManager
             localization = SaveAndLoad.LOCALIZATION_DEFAULT;
 
         // Load script file based on localization
-        string script = ((TextAsset)Resources.Load(ScriptManager.SCRIPT_FILE_LOCATION + localization + "\\" + QAFilename)).text;
+        string script = ((TextAsset)Resources.Load(ScriptManager.SCRIPT_FILE_LOCATION + localization + "/" + QAFilename)).text;
         string[] allLines = script.Substring(0, script.Length).Split('\n');
 
         QADict = new Dictionary<string, QA>();

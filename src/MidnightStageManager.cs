@@ -75,7 +75,7 @@ public class MidnightStageManager : StageManager
                 {
                     GameObject.Find("UI Camera").GetComponent<UICameraManager>().ActivateGlitch(ScriptManager.GLITCH_INTENSITY_LOW, ScriptManager.GLITCH_TIME_SHORT);
                     AudioSource tempASRC = GameObject.Find("Blinking ASRC").GetComponent<AudioSource>();
-                    tempASRC.clip = Resources.Load<AudioClip>("Sounds\\Retro UI Sounds\\Accept\\ui_accept_1");
+                    tempASRC.clip = Resources.Load<AudioClip>("Sounds/Retro UI Sounds/Accept/ui_accept_1");
                     tempASRC.Play();
 
                     GameObject.Find("Top Viewport Text").GetComponent<Text>().text = "1";

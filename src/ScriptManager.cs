@@ -5,7 +5,7 @@ using UnityEngine.UI;
 
 public class ScriptManager : MonoBehaviour {
 
-    public static string SCRIPT_FILE_LOCATION = "Scripts\\";
+    public static string SCRIPT_FILE_LOCATION = "Scripts/";
     public static float GLITCH_INTENSITY_HIGH = 1.2f;
     public static float GLITCH_INTENSITY_LOW = 0.6f;
     public static float GLITCH_TIME_LONG = 0.75f;
@@ -269,7 +269,7 @@ public class ScriptManager : MonoBehaviour {
 
         // The cast throws a NullReferenceException on .text when the resource is missing for the
         // chosen localization.
-        string _script = ((TextAsset)Resources.Load(SCRIPT_FILE_LOCATION + localization + "\\" + scriptFileName)).text;
+        string _script = ((TextAsset)Resources.Load(SCRIPT_FILE_LOCATION + localization + "/" + scriptFileName)).text;
         // Splitting on '\n' alone leaves any '\r' at the end of each line, and a trailing newline
         // gives an empty last line.
         string[] newLinedScript = _script.Substring(0, _script.Length).Split('\n');
@@ -291,7 +291,7 @@ public class ScriptManager : MonoBehaviour {
         }
 
 
-        string _script = ((TextAsset)Resources.Load(SCRIPT_FILE_LOCATION + localization + "\\" + fileName)).text;
+        string _script = ((TextAsset)Resources.Load(SCRIPT_FILE_LOCATION + localization + "/" + fileName)).text;
         string[] newLinedScript = _script.Substring(0, _script.Length).Split('\n');
 
 

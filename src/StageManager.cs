@@ -305,7 +305,7 @@ public abstract class StageManager : MonoBehaviour
         // this check is reached.
         if (asrc != null)
         {
-            asrc.clip = Resources.Load<AudioClip>("Sounds\\Retro UI Sounds\\Accept\\ui_accept_2");
+            asrc.clip = Resources.Load<AudioClip>("Sounds/Retro UI Sounds/Accept/ui_accept_2");
             asrc.Play();
         }
 

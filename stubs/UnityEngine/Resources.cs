@@ -1,4 +1,4 @@
-// Stand-in for UnityEngine.Resources and the asset types: text assets from Resources/ beside the game,
+// Stand-in for UnityEngine.Resources and the asset types: text assets from Resources/ beside the game (paths with "/", as on a device),
 // prefabs registered by the player, blank placeholders for art, sound and the audio mixer.
 using System;
 using System.Collections.Generic;
@@ -33,7 +33,6 @@ namespace UnityEngine
         public static T Load<T>(string path) where T : Object => Load(path, typeof(T)) as T;
         public static Object Load(string path, Type type)
         {
-            path = path.Replace('\\', '/');
             if (prefabs.TryGetValue(path, out GameObject prefab)) return prefab;
             if (type == typeof(GameObject)) return null;
             string file = Path.Combine(Root, path + ".txt");
