@@ -174,6 +174,7 @@ public static partial class Scenes
         pp.daySelectionPanelAnim = daySelection.GetComponent<Animator>();
         DayScrollView scroll = Add<DayScrollView>(Ui("Day Scroll View", daySelection.transform));
         scroll.content = (RectTransform)Ui("Content", Ui("Viewport", scroll.transform).transform).transform;
+        scroll.content.anchoredPosition = new Vector2(100f, 0f); // a scroll content starts off the origin
         (pp.buttonList, pp.stageSelectionPanelList) = (new List<DaySelectionButton>(), new List<StageSelectionPanel>());
         for (int day = 1; day <= Days; day++)
         {

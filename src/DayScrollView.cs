@@ -22,7 +22,7 @@ public class DayScrollView : MonoBehaviour, IPointerDownHandler
         float buttonOffset = playPanel.buttonList[0].GetComponent<RectTransform>().anchoredPosition.x;
         float buttonLastPos = playPanel.buttonList[buttonNum - 1].GetComponent<RectTransform>().anchoredPosition.x;
         // endPos is the content x at which the last button sits where the first one started.
-        endPos = -1.0f * (startPos + buttonLastPos - buttonOffset);
+        endPos = startPos - (buttonLastPos - buttonOffset);
     }
 
     private void FixedUpdate()

@@ -4,6 +4,7 @@ using GooglePlayGames.BasicApi.SavedGame;
 using System;
 using System.Collections.Generic;
 using System.IO;
+using System.Runtime.Serialization;
 using System.Runtime.Serialization.Formatters.Binary;
 using UnityEngine;
 using UnityEngine.SocialPlatforms;
@@ -197,6 +198,7 @@ public class GPGSManager : MonoBehaviour
 	public void CompareAndUpdate(ISavedGameMetadata metadata, List<StageInfo> localStageInfoList, byte[] cloudData, bool showCloudNoti, Action Callback)
 	{
 		BinaryFormatter bf = new BinaryFormatter();
+		bf.Binder = new StageInfoPackageBinder();
 		string localUpdateTime = PlayerPrefs.GetString(SaveAndLoad.LATEST_UPDATE_TIME);
 
 		Debug.Log("CompareAndUpdate - cloudData len: " + cloudData.Length);
@@ -629,5 +631,19 @@ public class GPGSManager : MonoBehaviour
 		}
 
 		Social.ShowAchievementsUI();
+	}
+
+	// The cloud copy comes from outside the game: only the types that UpdateCloudStageInfoList writes
+	// may be read back from it.
+	class StageInfoPackageBinder : SerializationBinder
+	{
+		static readonly Type[] types = { typeof(StageInfoPackage), typeof(List<StageInfo>), typeof(StageInfo), typeof(StageInfo[]) };
+
+		public override Type BindToType(string assemblyName, string typeName)
+		{
+			Type type = Array.Find(types, t => t.FullName == typeName);
+			if (type == null) throw new SerializationException("Unexpected type in the cloud save: " + typeName);
+			return type;
+		}
 	}
 }

@@ -123,9 +123,11 @@ public class InnerLeaderboardPanel : MonoBehaviour
 
         foreach (IScore score in data.Scores)
         {
-            // Places each entry by its 1-based rank; this assumes ranks are 1..Length with no gaps
-            // or duplicates, or the index is out of range or a slot stays null.
-            scores[score.rank - 1] = score;
+            // Places each entry by its 1-based rank; tied entries share a rank, so a taken slot
+            // passes the entry on to the next free one.
+            int slot = score.rank - 1;
+            while (scores[slot] != null) slot++;
+            scores[slot] = score;
         }
         //* Showing the sorted score list
         foreach (IScore score in scores) {

@@ -70,6 +70,9 @@ public class LeaderboardPanel : MainMenuPanel
             scoreButtonHolder.DeactivateScoreButtons();
         }
         SetButtonsInteractive(true);
+        // A reopened panel starts on the scoreboard again.
+        isScoreboardOpened = true;
+        sboardButton.SetInteractive(false);
         StartCoroutine(DelayedActivateUIs());
     }
     private void OnDisable()

@@ -83,6 +83,9 @@ public class MainPanel : MonoBehaviour
             yield return new WaitForSeconds(buttonOpeningGap);
         }
 
+        // A close that started meanwhile keeps these hidden and disabled.
+        if (!canAnimate) yield break;
+
         // Re-enabled here because CloseButtons turns these off and this panel is reused every time
         // it reopens.
         achvButtonAnim.GetComponent<Button>().interactable = true;
@@ -171,6 +174,7 @@ public class MainPanel : MonoBehaviour
             button.gameObject.SetActive(false);
         }
 
+        logoAnim.gameObject.SetActive(false);
         achvButtonAnim.gameObject.SetActive(false);
         langButtonAnim.gameObject.SetActive(false);
         gameObject.SetActive(false);

@@ -2,6 +2,7 @@
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
+using System.Runtime.Serialization;
 using System.Runtime.Serialization.Formatters.Binary;
 using GooglePlayGames.BasicApi.SavedGame;
 using UnityEngine;
@@ -80,6 +81,10 @@ public class MainMenuTests
     public void M2_MainButtonsOpenPanels_BackAndEscapeReturn_ClosePanelQuits()
     {
         Play.Start("Main Scene");
+        // Chosen before the opening has shown every button: the rest stay hidden while it closes.
+        Play.Run("wait 1", "click Play Button", "wait 0.6");
+        Assert.False(Active("Achievement Button"));
+        Play.Run("wait 3", "click Play Panel/Back Button", "wait 1.5");
         Open("Settings Button");
         Assert.True(Active("Settings Panel"));
         Assert.False(Active("Main Panel"));
@@ -101,6 +106,9 @@ public class MainMenuTests
     {
         Play.Start("Main Scene", Seed(AllStages().Take(7).Append(S("Stage202", false)).ToList()));
         Open("Play Button");
+        Play.Run("wait 1");
+        // The content, starting at x 100, scrolls until day 2's button (at 200) sits where day 1's started.
+        Assert.InRange(Play.Get<DayScrollView>("Day Scroll View").content.anchoredPosition.x, -100.2f, -99.8f);
         Assert.False(Interactable("Day 2 Button"));
         Assert.Equal("└ 1m 26s, 10/12", Text("Row 201/Explanation"));
         Assert.True(Interactable("Row 202"));
@@ -334,6 +342,16 @@ public class MainMenuTests
     }
 
     [Fact]
+    public void CompareAndUpdate_RefusesACloudCopyOfAnotherType()
+    {
+        FreshSignedIn();
+        var ms = new MemoryStream();
+        new BinaryFormatter().Serialize(ms, new List<string> { "Stage101" });
+        Assert.Throws<SerializationException>(() => GPGSManager.GetInstance().CompareAndUpdate(new Meta(), new List<StageInfo>(), ms.ToArray(), false, null));
+        Assert.Empty(Local());
+    }
+
+    [Fact]
     public void CompareAndUpdate_SameUpdateTime_ChangesNothing()
     {
         FreshSignedIn();
@@ -387,6 +405,17 @@ public class MainMenuTests
         Assert.DoesNotContain("Leaderboard Update - Start", log);
         Play.Run("click Score Button 705");
         Assert.Equal("Not Completed", Text("Score Button 705/Score Panel/Score Text"));
+    }
+
+    [Fact]
+    public void InnerLeaderboard_TiedScoresShareARank_AndEveryRowShows()
+    {
+        string scores = "\"Scores\":{\"" + Board1 + "\":{\"u1\":480003600,\"u2\":480003600,\"local-player\":490005000}}";
+        Play.Start("Main Scene", Seed(AllStages(), AllCleared(), "{\"Users\":{\"u1\":\"Alice\",\"u2\":\"Bob\"}," + scores + "}"));
+        Open("Leaderboard Button");
+        Play.Run("click Inner Leaderboard Button", "wait 0.2");
+        PlayerRankPanel[] rows = Play.Get<InnerLeaderboardPanel>("Inner Leaderboard Panel").fpContent.GetComponentsInChildren<PlayerRankPanel>();
+        Assert.Equal(new[] { "1 Alice", "1 Bob", "3 Player" }, rows.Select(r => r.rank.text + " " + r.userName.text));
     }
 
     [Fact]

@@ -43,7 +43,7 @@ namespace GooglePlayGames
             });
         }
 
-        // Ranks the board's scores on load: ascending value, rank 1 = best (fewest pieces, then shortest time).
+        // Ranks the board's scores on load: ascending value, rank 1 = best (fewest pieces, then shortest time); tied scores share a rank.
         public void LoadScores(string leaderboardId, LeaderboardStart start, int rowCount, LeaderboardCollection collection,
             LeaderboardTimeSpan timeSpan, Action<LeaderboardScoreData> callback)
         {
@@ -53,7 +53,7 @@ namespace GooglePlayGames
                 if (data.Valid && PlayGamesData.Load().Scores.TryGetValue(leaderboardId, out var scores))
                 {
                     var ranked = scores.OrderBy(s => s.Value).ThenBy(s => s.Key, StringComparer.Ordinal)
-                        .Select((s, i) => new PlayGamesScore(s.Key, s.Value, i + 1)).ToArray();
+                        .Select(s => new PlayGamesScore(s.Key, s.Value, 1 + scores.Values.Count(v => v < s.Value))).ToArray();
                     data.Scores = ranked.Take(rowCount).ToArray<IScore>();
                     data.PlayerScore = ranked.FirstOrDefault(s => s.userID == user.id);
                 }
