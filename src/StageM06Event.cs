@@ -1,7 +1,7 @@
 using UnityEngine;
 
 /// <summary>
-/// The fourth wipe start shows the panel; the first completed wipe fades it, once.
+/// The fourth wipe start shows the panel; the first wipe completed after it fades it, once.
 /// </summary>
 public class StageM06Event : MidnightEvent {
     public GameObject panel;
@@ -16,8 +16,8 @@ public class StageM06Event : MidnightEvent {
             triggerCount++;
         }
 
-        // Can fade before the panel is shown, and isClosed then blocks any later fade.
-        if (trigger == MidnightEventTrigger.WIPEABLE_WIPED && !isClosed) {
+        // Only a wipe after the panel has been shown fades it.
+        if (trigger == MidnightEventTrigger.WIPEABLE_WIPED && triggerCount > 3 && !isClosed) {
             panel.GetComponent<Animator>().SetTrigger("Fade-out");
             isClosed = true;
         }

@@ -192,13 +192,17 @@ public class MidnightTests
         Assert.Equal("Fade-out", Trigger("Guide Panel"));
     }
 
-    [Fact]
-    public void GuidePanelComesAtTheFourthWipeableLineAndFadesAtTheFirstWipe()
+    [Theory]
+    [InlineData(false)]
+    [InlineData(true)] // a line wiped before the panel shows leaves it be
+    public void GuidePanelComesAtTheFourthWipeableLineAndFadesAtTheFirstWipeAfterIt(bool wipeEarly)
     {
         Play.Start("StageM06");
-        Play.Run("wait 3.4");
+        if (wipeEarly) Play.Run(new[] { "wait 0.6" }.Concat(Wipe(270, true)).ToArray());
+        Play.Run(wipeEarly ? "wait 2" : "wait 3.4");
         Assert.False(Active("Guide Panel"));
-        Play.Run("wait 0.2");
+        Assert.Null(Trigger("Guide Panel"));
+        Play.Run(wipeEarly ? "wait 0.5" : "wait 0.2");
         Assert.True(Active("Guide Panel"));
         Play.Run(Wipe(270, true));
         Assert.Equal("Fade-out", Trigger("Guide Panel"));
