@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using System.Globalization;
 using UnityEngine;
 using UnityEngine.UI;
 
@@ -38,9 +39,9 @@ public class EndingInsertionManager : MonoBehaviour
         foreach (string index in data)
         {
             // Fields are startTime/x/y/text/multiplier, for example "2.5/0.25/-0.1/Hello/1.5". The
-            // text cannot contain '/'. float.Parse uses the current culture.
+            // text cannot contain '/'. Numbers are read with a '.' decimal point whatever the culture.
             string[] element = index.Split('/');
-            EndingInsertionTextInfo zoomInText = new EndingInsertionTextInfo(float.Parse(element[0]), float.Parse(element[1]), float.Parse(element[2]), element[3], float.Parse(element[4]));
+            EndingInsertionTextInfo zoomInText = new EndingInsertionTextInfo(float.Parse(element[0], CultureInfo.InvariantCulture), float.Parse(element[1], CultureInfo.InvariantCulture), float.Parse(element[2], CultureInfo.InvariantCulture), element[3], float.Parse(element[4], CultureInfo.InvariantCulture));
             newEndingInsertionTextList.Add(zoomInText);
         }
         return newEndingInsertionTextList;

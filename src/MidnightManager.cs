@@ -1,5 +1,6 @@
 using System.Collections;
 using System.Collections.Generic;
+using System.Globalization;
 using UnityEngine;
 using UnityEngine.UI;
 using UnityEngine.EventSystems;
@@ -189,7 +190,7 @@ public class MidnightManager : MonoBehaviour
             string[] textInfo = temp.Split(new[] { '/' });
             // A blank line, such as a trailing newline, makes the indexing or float.Parse throw,
             // so the file must not end with one.
-            textInfoList.Add(new ZoomInTextInfo(float.Parse(textInfo[0]), float.Parse(textInfo[1]), float.Parse(textInfo[2]), textInfo[3], trigger));
+            textInfoList.Add(new ZoomInTextInfo(float.Parse(textInfo[0], CultureInfo.InvariantCulture), float.Parse(textInfo[1], CultureInfo.InvariantCulture), float.Parse(textInfo[2], CultureInfo.InvariantCulture), textInfo[3], trigger));
         }
 
         return textInfoList;
@@ -401,7 +402,7 @@ public class MidnightManager : MonoBehaviour
 
                     string[] posStr = infos[0].Split(new[] { ',' });
                     int index = int.Parse(posStr[0]);
-                    Vector2 pos = new Vector2(float.Parse(posStr[1]), float.Parse(posStr[2]));
+                    Vector2 pos = new Vector2(float.Parse(posStr[1], CultureInfo.InvariantCulture), float.Parse(posStr[2], CultureInfo.InvariantCulture));
 
                     string text = infos[1];
 

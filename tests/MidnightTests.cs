@@ -115,6 +115,28 @@ public class MidnightTests
         Assert.Equal("Main Scene", StubHost.ActiveScene);
     }
 
+    // The data files write numbers with a '.' decimal point; a ',' culture reads them the same.
+    [Fact]
+    public void LinePositionsAndCaptionSizesReadTheSameUnderACommaCulture()
+    {
+        var culture = System.Globalization.CultureInfo.CurrentCulture;
+        System.Globalization.CultureInfo.CurrentCulture = new System.Globalization.CultureInfo("de-DE");
+        try
+        {
+            Play.Start("StageM02");
+            Play.Run("wait 0.6");
+            Assert.Equal(new Vector3(-216f, 384f, 0f), Player.Find("Zoom In Text(Clone)").transform.localPosition);
+            Play.Run("wait 1.5", Gone, Gone, "wait 4.2");
+            Assert.Equal(new Vector3(-324f, 384f, 0f), Player.Find("Interactable Panel(Clone)#2").transform.localPosition);
+            Play.Start("Ending");
+            Play.Run("send Ending_Insertion_1 SetActive true", "wait 0.6");
+            GameObject caption = Player.Find("Zoom In Text(Clone)#1");
+            Assert.Equal(new Vector3(-270f, 576f, 0f), caption.transform.localPosition);
+            Assert.Equal(90, caption.GetComponent<UnityEngine.UI.Text>().fontSize);
+        }
+        finally { System.Globalization.CultureInfo.CurrentCulture = culture; }
+    }
+
     [Theory]
     [InlineData(0, 1, 2, true)]  // the order written
     [InlineData(2, 0, 1, true)]  // the [alt] order below it
