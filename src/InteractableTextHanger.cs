@@ -86,6 +86,7 @@ public class InteractableTextHanger : MonoBehaviour {
     {
         if(state != HangerState.FADEOUT)
         {
+            state = HangerState.FADEOUT;
             anim.SetTrigger("Fade-out");
             panel.DisablePanel();
         }
