@@ -78,7 +78,7 @@ namespace Cinemachine.Utility
                 Vector3 reference = Vector3.forward.ProjectOntoPlane(up);
                 if (reference.AlmostZero())
                 {
-                    if(Vector3.Dot(reference, up) > 0)
+                    if(Vector3.Dot(Vector3.forward, up) > 0)
                         reference = Vector3.down.ProjectOntoPlane(up);
                     else
                         reference = Vector3.up.ProjectOntoPlane(up);
