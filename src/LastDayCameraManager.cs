@@ -22,7 +22,7 @@ public class LastDayCameraManager : MonoBehaviour {
 
 	void Update(){
 		float effectAmt = GetEffectAmount ();
-		// Small values would give a zero blur iteration count, so the blur is turned off instead.
+		// Amounts up to 0.01 turn the blur off; below 0.2 it runs with a zero iteration count.
 		if (effectAmt <= 0.01f) {
 			// Disable the effect if effectAmt is less than a threshold
 			if (blurOpt.enabled == true) {
@@ -44,6 +44,8 @@ public class LastDayCameraManager : MonoBehaviour {
 		// range -180 to 180.
 		float cameraAngle = transform.position.x >= 0 ? angle : -1f * angle;
 		float angleDiff = Mathf.Abs (targetAngle - cameraAngle);
+		// The short way round, so a camera just past 180 is a few degrees from a target near 180.
+		if (angleDiff > 180f) angleDiff = 360f - angleDiff;
 		float ret = 0f;
 		if (effectMode == LastDayEffectMode.Linear) {
 			ret = angleDiff < width ? (1 - (angleDiff / width)) : 0f;
@@ -54,10 +56,11 @@ public class LastDayCameraManager : MonoBehaviour {
 		}
 
 		if (affectBothSides) {// Take the opposite angle into consideration as well
-			// Here the -X side is mapped to 180 to 360 so that targetAngle + 180 can be compared
-			// without wrap; for example a target of 30 peaks at 210.
+			// Here the -X side is mapped to 180 to 360 so that targetAngle + 180 can be compared;
+			// for example a target of 30 peaks at 210.
 			float cameraAngle1 = transform.position.x >= 0 ? angle : 360f - angle;
 			float angleDiff1 = Mathf.Abs (targetAngle + 180f - cameraAngle1);
+			if (angleDiff1 > 180f) angleDiff1 = 360f - angleDiff1;
 			if (effectMode == LastDayEffectMode.Linear) {
 				ret += angleDiff1 < width ? (1 - (angleDiff1 / width)) : 0f;
 			} else if (effectMode == LastDayEffectMode.Square) {
