@@ -228,7 +228,7 @@ public static partial class Scenes
                 ((CircleColliderItem)piece).circleCol1 = circle;
                 break;
             // Polygon points in the order each ChangeColliderSize moves them.
-            case "Diamond Overall": piece = Poly<DiamondItem>(0, 1, 1, 0, 2, 1, 1, 2); break;
+            case "Diamond Overall": piece = Poly<DiamondItem>(0, 1, 1, 2, 2, 1, 1, 0); break;
             case "Parallelogram Narrow L Overall": piece = Poly<ParallelogramItem>(0, 2, 2, 1, 2, 0, 0, 1); break;
             case "Isosceles Triangle Up Overall": piece = Poly<IsoscelesTriangleItem>(0, 0, 2, 0, 1, 2); break;
             case "Right Triangle LB Overall": piece = Poly<RightTriangleItem>(0, 2, 0, 0, 2, 0); break;

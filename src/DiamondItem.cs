@@ -14,9 +14,9 @@ public class DiamondItem : Item
         if (itemName.Equals("Diamond Overall"))
         {
             Vector2 leftPoint = new Vector2(col.points[0].x, col.points[0].y + sizeDelta * 0.5f);
-            Vector2 topPoint = new Vector2(col.points[1].x + sizeDelta * 0.5f, col.points[1].y);
+            Vector2 topPoint = new Vector2(col.points[1].x + sizeDelta * 0.5f, col.points[1].y + sizeDelta);
             Vector2 rightPoint = new Vector2(col.points[2].x + sizeDelta, col.points[2].y + sizeDelta * 0.5f);
-            Vector2 botPoint = new Vector2(col.points[3].x + sizeDelta * 0.5f, col.points[3].y + sizeDelta);
+            Vector2 botPoint = new Vector2(col.points[3].x + sizeDelta * 0.5f, col.points[3].y);
             Vector2[] points = { leftPoint, topPoint, rightPoint, botPoint };
             col.points = points;
         }
