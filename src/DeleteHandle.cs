@@ -53,8 +53,7 @@ using UnityEngine;
             defaultCameraSize = cam.orthographicSize;
             defaultViewportSize = cam.rect.height;
 
-            // The close sound source is optional here, but OnPointerUp plays it without a null
-            // check.
+            // The close sound source is optional; OnPointerUp plays it only when found.
             if (GameObject.Find("UI Close ASRC"))
             {
                 UICloseASRC = GameObject.Find("UI Close ASRC").GetComponent<AudioSource>();
@@ -186,7 +185,10 @@ using UnityEngine;
             // Only a release that is still over the handle counts; dragging off first cancels.
             if (isHovering)
             {
-                UICloseASRC.Play();
+                if (UICloseASRC != null)
+                {
+                    UICloseASRC.Play();
+                }
                 st.ReturnCurSeletctedItemToShelf();
 
                 if(gm != null)

@@ -67,8 +67,9 @@ public class GuidePanel : MonoBehaviour {
         if (curPageNumber == 0)
         {
             prevButton.SetActive(false);
-            nextButton.SetActive(true);
-            doneButton.SetActive(false);
+            // A one-page guide's first page is also its last, so it shows done instead of next.
+            nextButton.SetActive(panelList.Count > 1);
+            doneButton.SetActive(panelList.Count == 1);
             if (backButton != null)
             {
                 backButton.SetActive(true);

@@ -62,7 +62,9 @@ public class HintButtonManager : MonoBehaviour {
 		}
 		// Must run before the first Update, because IncreaseHintNum writes to the canvas this sets
 		// up.
-		InitializeHintCanvas ();
+		if (hintCanvas != null) {
+			InitializeHintCanvas ();
+		}
 		hintOverlayPanel = GameObject.Find ("Overlay Canvas").transform.Find ("Hint Overlay Panel").gameObject;
 		topViewport = GameObject.Find ("World2").transform.Find ("Hint Parent");
 		leftViewport = GameObject.Find ("World3").transform.Find ("Hint Parent");
@@ -178,7 +180,9 @@ public class HintButtonManager : MonoBehaviour {
 		// Closes the panel first so touch and the home panel are enabled again before the solution
 		// is shown.
 		OnHintOverlayPanelClicked ();
-		UIDoneASRC.Play ();
+		if (UIDoneASRC != null) {
+			UIDoneASRC.Play ();
+		}
 		// Viewport 0 is top, 1 is left, 2 is front; any other value changes no view but still
 		// counts as a used hint.
 		switch (viewport) {
@@ -228,9 +232,13 @@ public class HintButtonManager : MonoBehaviour {
 	}
 
 	void IncreaseHintNum(){
-		hintButtonAnim.SetTrigger ("Updated");
+		if (hintButtonAnim != null) {
+			hintButtonAnim.SetTrigger ("Updated");
+		}
 		hintNum ++;
-		hintCanvas.UpdateLeftHintNum (GetLeftHintNum ());
-		hintCanvas.UpdateHintPanelOKBtnStatus (isHintAvailable);
+		if (hintCanvas != null) {
+			hintCanvas.UpdateLeftHintNum (GetLeftHintNum ());
+			hintCanvas.UpdateHintPanelOKBtnStatus (isHintAvailable);
+		}
 	}
 }

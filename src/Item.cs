@@ -59,7 +59,10 @@ public abstract class Item : MonoBehaviour
         }
 
         // Must run before ShowAllIC below, which draws with defaultItemColor.
-        SetDefaultItemColor(GameObject.Find("Game Manager").GetComponent<GoalManager>().idleItemColor);
+        if (goalManager != null)
+        {
+            SetDefaultItemColor(goalManager.idleItemColor);
+        }
 
         InitializeItem();
 

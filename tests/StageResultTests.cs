@@ -229,6 +229,27 @@ public class StageResultTests
         Assert.Equal(0, hbm.GetLeftHintNum());
     }
 
+    // Without the hint button and the done sound, or without the hint canvas, hints are still earned; the canvas's buttons still spend one.
+    [Theory]
+    [InlineData("Hint Button", "UI Done ASRC")]
+    [InlineData("Hint Canvas")]
+    public void HintsGoOnWithoutOptionalParts(params string[] missing)
+    {
+        StageTests.BeginWithout(missing);
+        var hbm = Play.Get<HintButtonManager>("Game Manager");
+        Assert.NotNull(hbm.hintOverlayPanel);
+        Play.Run("wait 121");
+        Assert.Equal(1, hbm.GetLeftHintNum());
+        if (missing[0] == "Hint Button")
+        {
+            hbm.OnHintButtonClicked();
+            Play.Run("click HINT_PANEL_OK_BTN", "click Hint Left Button");
+            Assert.Equal(0, hbm.GetLeftHintNum());
+            Assert.Equal(4, Player.Find("World3/Hint Parent").transform.childCount);
+        }
+        Assert.DoesNotContain(StubHost.Log, l => l.StartsWith("Exception in HintButtonManager"));
+    }
+
     static bool Sfx() => SaveAndLoad.LoadDeserializedValue<string>(SaveAndLoad.ENABLE_SFX) == "true";
 
     [Fact]

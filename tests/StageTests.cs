@@ -28,6 +28,18 @@ public class StageTests
         Assert.True(Play.Get<ScreenTouch>("Game Manager").isTouchEnabled);
     }
 
+    // Begin, on a Stage202 built without the named objects, optional ones that the scripts look up.
+    internal static void BeginWithout(params string[] names)
+    {
+        StubHost.DataDir = Directory.CreateTempSubdirectory("stubdata").FullName;
+        StubHost.Reset();
+        StubHost.SceneBuilder = scene => { Scenes.Build(scene); foreach (string n in names) Object.DestroyImmediate(Player.Find(n)); };
+        StubHost.BuildScenes = Scenes.Names.ToList();
+        StubHost.LoadScene("Stage202");
+        StubHost.Frame();
+        Play.Run(Enumerable.Repeat(new[] { "click Script Overlay Panel", "wait 0.1" }, 4).SelectMany(c => c).ToArray());
+    }
+
     [Fact]
     public void Stage202PlaysFromScriptToGoalPanel()
     {
@@ -133,6 +145,39 @@ public class StageTests
         Assert.Contains(piece.GetComponents<Collider2D>(), c => c.OverlapPoint(far));
         int parts = piece.ICCArray[4].ICBPArray.Cast<ItemComponentByPosition>().Sum(c => c.ICList.Count);
         Assert.Equal(parts, piece.transform.Cast<Transform>().Count(t => t.tag == "IC"));
+    }
+
+    // Parts a stage may go without: the close sound (the delete handle still returns the piece), the goal manager (a piece still loads).
+    [Fact]
+    public void S2PiecesWorkWithoutOptionalParts()
+    {
+        BeginWithout("UI Close ASRC");
+        Play.Run(Drop("Rectangle Overall", 2, 3, 3), Tap(2, 4, 4), "click Delete Handle");
+        Assert.Equal("x3", Text("Rectangle Overall Slot/Item Count Text"));
+        Object.DestroyImmediate(Play.Get<GoalManager>("Game Manager"));
+        Play.Run(Drop("Circle Overall", 2, 3, 3));
+        Assert.Contains(Player.Find("World2/Circle Overall").transform.Cast<Transform>(), t => t.tag == "IC");
+        Assert.DoesNotContain(StubHost.Log, l => l.StartsWith("Exception"));
+    }
+
+    // An in-game guide of a single page shows Done at once, and Done closes it.
+    [Fact]
+    public void OnePageGuideShowsDoneAndCloses()
+    {
+        Begin();
+        var go = new GameObject("One Page Guide");
+        go.SetActive(false);
+        var guide = go.AddComponent<GuidePanel>();
+        guide.panelList = new List<GameObject> { Scenes.Ui("Page", go.transform) };
+        GameObject B(string name) => Scenes.Ui(name, go.transform, typeof(Button));
+        (guide.prevButton, guide.nextButton, guide.doneButton) = (B("Prev"), B("Next"), B("Done"));
+        guide.prevASRC = guide.nextASRC = guide.doneASRC = go.AddComponent<AudioSource>();
+        go.SetActive(true);
+        Assert.False(guide.nextButton.activeSelf);
+        Assert.True(guide.doneButton.activeSelf);
+        guide.OnDoneButtonClicked();
+        Assert.False(go.activeSelf);
+        Assert.False(Play.Get<ScreenTouch>("Game Manager").isGuideOpened);
     }
 
     [Fact]
