@@ -54,6 +54,7 @@ public class MoveHandle : MonoBehaviour, IBeginDragHandler, IDragHandler, IEndDr
         floatingPosZ = GameObject.Find("Item Floating Canvas").transform.position.z;
 
         defaultHandleScale = transform.localScale;
+        defaultRotation = transform.localRotation;
 
         Camera childCam = GameObject.Find("World2").transform.Find("Camera").GetComponent<Camera>();
         defaultCameraSize = childCam.orthographicSize;

@@ -106,6 +106,7 @@ public class StageTests
         Assert.True(new[] { "Pivot LT", "Pivot LB", "Pivot RT", "Pivot RB", "Move Handle", "Delete Handle" }.All(n => Play.Get<Image>(n).enabled));
         Assert.False(Play.Get<Image>("Pivot T").enabled);
         Near(new Vector3(813, 1233, 0), Player.Find("Pivot RT").transform.position);
+        Assert.Equal(Quaternion.identity, Player.Find("Move Handle").transform.localRotation);
 
         var rt = piece.GetComponent<RectTransform>();
         Play.Run($"drag Pivot RT {Cell(2, 5.25f, 5.25f)} {Cell(2, 10.75f, 10.75f)}");
