@@ -14,8 +14,8 @@ public class ItemShelf : MonoBehaviour {
 	private List<ItemOnShelf> itemOnShelfList;
 
 	/// <summary>
-	/// The list is built once here, so items placed later by PutItemsOnShelf are not in it and
-	/// GetTotalItemNum and GetUsedItemNum do not count them.
+	/// The list is built here from the shelf's children; PutItemsOnShelf and EmptyShelf build it
+	/// again from the items they leave, so GetTotalItemNum and GetUsedItemNum count those.
 	/// </summary>
 	void Start () {
 		int childCount = transform.childCount;
@@ -36,6 +36,7 @@ public class ItemShelf : MonoBehaviour {
 		for(int i = transform.childCount - 1; i >= 0; i--){
 			DestroyImmediate(transform.GetChild(i).gameObject);
 		}
+		itemOnShelfList = new List<ItemOnShelf>();
 
 		for(int i = 0; i < IMCPList.Count; i++){
 			GameObject itemOnShelf = Instantiate(IMCPList[i].prefab);
@@ -48,6 +49,7 @@ public class ItemShelf : MonoBehaviour {
 			iOnShelf.ChangeItemCount(IMCPList[i].maxCount);
 			iOnShelf.SetMaxItemCount(IMCPList[i].maxCount);
 			IMCPList[i].itemOnShelf = iOnShelf; //prefab&item쌍의 item값을 추가함
+			itemOnShelfList.Add(iOnShelf);
 
 			//색상설정
 			itemOnShelf.GetComponent<Image>().color = col;
@@ -68,6 +70,7 @@ public class ItemShelf : MonoBehaviour {
 			DestroyImmediate(transform.GetChild(i).gameObject);
 		}
 		IMCPList.Clear();
+		itemOnShelfList = new List<ItemOnShelf>();
 	}
 	public int GetTotalItemNum(){
 		int res = 0;

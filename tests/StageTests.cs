@@ -94,6 +94,23 @@ public class StageTests
         Assert.DoesNotContain(StubHost.Objects(), g => g.name == "Diamond Overall");
     }
 
+    // A shelf emptied and filled again after Start counts the slots it holds now.
+    [Fact]
+    public void S1RefilledShelfCountsItsNewSlots()
+    {
+        Begin();
+        var shelf = Play.Get<ItemShelf>("Item Shelf");
+        GameObject slot = StubHost.MakePrefab(Object.Instantiate(Player.Find("Circle Overall Slot")));
+        (slot.name, slot.GetComponent<ItemOnShelf>().itemCount) = ("Circle Overall Slot", 0);
+        shelf.EmptyShelf();
+        Assert.Equal(0, shelf.GetTotalItemNum());
+        shelf.AddItemOnList(slot, 2);
+        shelf.PutItemsOnShelf(Color.white);
+        Play.Run("wait 0.1", Drop("Circle Overall", 2, 3, 3));
+        Assert.Equal(2, shelf.GetTotalItemNum());
+        Assert.Equal(1, shelf.GetUsedItemNum());
+    }
+
     [Fact]
     public void S2PieceSelectsMovesResizesAndDeletes()
     {
