@@ -407,7 +407,7 @@ public class UITextManager : MonoBehaviour
         // Each line has the form "key value": the key runs up to the first space, and a literal \n
         // in the value becomes a newline.
         string rawText = ((TextAsset)Resources.Load(UI_TEXT_FILE_LOCATION + localization + "/" + textFileName)).text;
-        string[] rawDict = rawText.Substring(0, rawText.Length).Split('\n');
+        string[] rawDict = rawText.TrimEnd('\r', '\n').Split('\n');
         for (int t = 0; t < rawDict.Length; t++)
         {
             int seperatorIndex = rawDict[t].IndexOf(" ");

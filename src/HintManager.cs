@@ -19,7 +19,7 @@ public class HintManager : MonoBehaviour {
 		// The file path is the script folder plus the language folder plus hintFileName; falls
 		// back to the default language when none is saved.
 		string hintString = ((TextAsset)Resources.Load (ScriptManager.SCRIPT_FILE_LOCATION + curLanguage + "/" + hintFileName)).text;
-		hints = hintString.Substring(0,hintString.Length).Split('\n');
+		hints = hintString.Replace("\r", "").TrimEnd('\n').Split('\n');
 	}
 	
 	/// <summary>

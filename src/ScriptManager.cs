@@ -130,19 +130,21 @@ public class ScriptManager : MonoBehaviour {
             else { 
                 string curLine = script[lineIndex];
                 // Event marker lines are never displayed. They toggle the stage's event state and
-                // skip to the next line recursively, so several markers in a row are all consumed.
+                // skip to the next line recursively, so several markers in a row are all consumed;
+                // a marker on the last line ends the script.
                 if (curLine.StartsWith(EVENT_START) || curLine.StartsWith(EVENT_END))
                 {
                     stageManager.SetOnEvent(curLine.StartsWith(EVENT_START));
                     lineIndex++;
-                    ShowNextLine();
+                    if (!ShowNextLine())
+                    {
+                        StopDisplayingScript();
+                    }
                     return true;
                 }
 
                 isDisplayingLine = true;
 
-                // A marker on the last line makes the recursive call return false, so the script
-                // never reaches StopDisplayingScript.
                 if (lineIndex == (script.Length-1)) // If curLine is the last line.
                 {
                     if (isHintOnLast)
@@ -270,9 +272,9 @@ public class ScriptManager : MonoBehaviour {
         // The cast throws a NullReferenceException on .text when the resource is missing for the
         // chosen localization.
         string _script = ((TextAsset)Resources.Load(SCRIPT_FILE_LOCATION + localization + "/" + scriptFileName)).text;
-        // Splitting on '\n' alone leaves any '\r' at the end of each line, and a trailing newline
-        // gives an empty last line.
-        string[] newLinedScript = _script.Substring(0, _script.Length).Split('\n');
+        // Carriage returns and the closing newline are dropped, so CRLF files and files ending in
+        // a newline give the same lines.
+        string[] newLinedScript = _script.Replace("\r", "").TrimEnd('\n').Split('\n');
 
 
         return newLinedScript;
@@ -292,7 +294,7 @@ public class ScriptManager : MonoBehaviour {
 
 
         string _script = ((TextAsset)Resources.Load(SCRIPT_FILE_LOCATION + localization + "/" + fileName)).text;
-        string[] newLinedScript = _script.Substring(0, _script.Length).Split('\n');
+        string[] newLinedScript = _script.Replace("\r", "").TrimEnd('\n').Split('\n');
 
 
         return newLinedScript;

@@ -338,6 +338,27 @@ public class StageTests
         Assert.Equal(good, piece.ICCArray[1].ICBPArray[1, 2].ICList.Any(ic => ic.ItemComponentName == "DIFU"));
     }
 
+    [Theory]
+    [InlineData("One.\n[EVENT_START]\nTwo.\n[EVENT_END]", "> Two.")] // a marker on the last line ends the script
+    [InlineData("One.\r\nTwo.\r\n", "「Two.」")]                       // CRLF and a closing newline: the last line is the hint
+    public void ScriptFileFormat(string text, string last)
+    {
+        WithResourceFile("Scripts/ENG/Stage202.txt", text, () => Play.Start("Stage202"));
+        Play.Run("click Script Overlay Panel", "wait 0.1", "click Script Overlay Panel", "wait 1", "click Script Overlay Panel", "wait 1");
+        Assert.Equal(last, Text("Script Text").TrimEnd('_'));
+        Assert.False(Player.Find("Script Overlay Panel").activeSelf);
+        Assert.False(Play.Get<NormalStageManager>("Game Manager").onEvent);
+        Assert.True(Play.Get<ScreenTouch>("Game Manager").isTouchEnabled);
+    }
+
+    [Fact]
+    public void UITextFileEndingInANewline()
+    {
+        string file = Path.Combine(Resources.Root, "UIText/ENG/Basic_UI_Text.txt");
+        WithResourceFile("UIText/ENG/Basic_UI_Text.txt", File.ReadAllText(file) + "\n", () => Play.Start("Stage202"));
+        Assert.Equal("Day 2 - Stage 2", Text("STAGE_202_TITLE"));
+    }
+
     // A 2x2 piece at (x, y) of a 10x10 board: may the pivot's edge move by (dx, dy)?
     [Theory]
     [InlineData(PivotType.LB, 1, 1, -1, -1, true)]
