@@ -159,6 +159,7 @@ public class ScreenTouch : MonoBehaviour
                     if (isItemMoving)
                     {
                         isItemMoving = false;
+                        shouldCheckGoal = true;
                     }
                 }
             }
