@@ -36,7 +36,7 @@ public class CloudNotification : MonoBehaviour
         // Same "key value" line format as the UI text files. A line with no space, or a duplicate
         // key, throws.
         string rawText = ((TextAsset)Resources.Load(UITextManager.UI_TEXT_FILE_LOCATION + localization + "/" + CLOUD_NOTI_FILE_NAME)).text;
-        string[] rawDict = rawText.Substring(0, rawText.Length).Split('\n');
+        string[] rawDict = rawText.TrimEnd('\r', '\n').Split('\n');
 
         dict = new Dictionary<string, string>();
         for (int t = 0; t < rawDict.Length; t++)

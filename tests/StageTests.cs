@@ -357,6 +357,9 @@ public class StageTests
         string file = Path.Combine(Resources.Root, "UIText/ENG/Basic_UI_Text.txt");
         WithResourceFile("UIText/ENG/Basic_UI_Text.txt", File.ReadAllText(file) + "\n", () => Play.Start("Stage202"));
         Assert.Equal("Day 2 - Stage 2", Text("STAGE_202_TITLE"));
+        file = Path.Combine(Resources.Root, "UIText/ENG/Cloud_Noti.txt");
+        WithResourceFile("UIText/ENG/Cloud_Noti.txt", File.ReadAllText(file) + "\n", () => CloudNotification.GetInstance().ChangeLocalization("ENG"));
+        Assert.Equal("Could not save to the cloud.", CloudNotification.GetInstance().GetNotiString("UPDATE_CLOUD_FAILED"));
     }
 
     // A 2x2 piece at (x, y) of a 10x10 board: may the pivot's edge move by (dx, dy)?
