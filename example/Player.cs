@@ -29,10 +29,10 @@ public static class Player
     }
 
     /// <summary>Loads the scene by name, as Unity loads the first scene.</summary>
-    public static void Start(string scene)
+    public static void Start(string scene, Action<string> build = null)
     {
         StubHost.Reset();
-        StubHost.SceneBuilder = Scenes.Build;
+        StubHost.SceneBuilder = build ?? Scenes.Build;
         StubHost.BuildScenes = Scenes.Names.ToList();
         StubHost.LoadScene(scene);
         StubHost.Frame();

@@ -8,12 +8,12 @@ using UnityEngine;
 
 public static class Play
 {
-    /// <summary>Starts the scene with fresh prefs and play-games files (or those already written to the folder).</summary>
-    public static string Start(string scene, string dataDir = null)
+    /// <summary>Starts the scene with fresh prefs and play-games files (or those already written to the folder); build, if given, builds its scenes.</summary>
+    public static string Start(string scene, string dataDir = null, System.Action<string> build = null)
     {
         dataDir = dataDir ?? Directory.CreateTempSubdirectory("stubdata").FullName;
         StubHost.DataDir = dataDir;
-        Player.Start(scene);
+        Player.Start(scene, build);
         return dataDir;
     }
 

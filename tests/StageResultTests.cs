@@ -235,7 +235,7 @@ public class StageResultTests
     [InlineData("Hint Canvas")]
     public void HintsGoOnWithoutOptionalParts(params string[] missing)
     {
-        StageTests.BeginWithout(missing);
+        StageTests.Begin(missing);
         var hbm = Play.Get<HintButtonManager>("Game Manager");
         Assert.NotNull(hbm.hintOverlayPanel);
         Play.Run("wait 121");

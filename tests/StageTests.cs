@@ -20,24 +20,13 @@ public class StageTests
         Assert.Equal(expected.x, actual.x, 0.01f); Assert.Equal(expected.y, actual.y, 0.01f); Assert.Equal(expected.z, actual.z, 0.01f);
     }
 
-    // Stage202 with its script tapped through: touch is on.
-    static void Begin()
+    // Stage202 with its script tapped through: touch is on. The named objects, optional ones that the
+    // scripts look up, are left out of the scene.
+    internal static void Begin(params string[] missing)
     {
-        Play.Start("Stage202");
+        Play.Start("Stage202", build: scene => { Scenes.Build(scene); foreach (string n in missing) Object.DestroyImmediate(Player.Find(n)); });
         Play.Run(Enumerable.Repeat(new[] { "click Script Overlay Panel", "wait 0.1" }, 4).SelectMany(c => c).ToArray());
         Assert.True(Play.Get<ScreenTouch>("Game Manager").isTouchEnabled);
-    }
-
-    // Begin, on a Stage202 built without the named objects, optional ones that the scripts look up.
-    internal static void BeginWithout(params string[] names)
-    {
-        StubHost.DataDir = Directory.CreateTempSubdirectory("stubdata").FullName;
-        StubHost.Reset();
-        StubHost.SceneBuilder = scene => { Scenes.Build(scene); foreach (string n in names) Object.DestroyImmediate(Player.Find(n)); };
-        StubHost.BuildScenes = Scenes.Names.ToList();
-        StubHost.LoadScene("Stage202");
-        StubHost.Frame();
-        Play.Run(Enumerable.Repeat(new[] { "click Script Overlay Panel", "wait 0.1" }, 4).SelectMany(c => c).ToArray());
     }
 
     [Fact]
@@ -169,7 +158,7 @@ public class StageTests
     [Fact]
     public void S2PiecesWorkWithoutOptionalParts()
     {
-        BeginWithout("UI Close ASRC");
+        Begin("UI Close ASRC");
         Play.Run(Drop("Rectangle Overall", 2, 3, 3), Tap(2, 4, 4), "click Delete Handle");
         Assert.Equal("x3", Text("Rectangle Overall Slot/Item Count Text"));
         Object.DestroyImmediate(Play.Get<GoalManager>("Game Manager"));
