@@ -39,7 +39,7 @@ public class GoalManager : MonoBehaviour
     /// Index 0 to 2 stands for World2 to World4; the stage file's QUAD number is used directly as
     /// the index.
     /// </summary>
-    public ItemComponentCoombination[] GoalICCArray { get; set; }
+    public ItemComponentCombination[] GoalICCArray { get; set; }
 
     // Use this for initialization
     void Start()
@@ -75,12 +75,12 @@ public class GoalManager : MonoBehaviour
     public void InitializeStage()
     {
         // Create three ICC arrays
-        GoalICCArray = new ItemComponentCoombination[3];
+        GoalICCArray = new ItemComponentCombination[3];
 
         // Create ICC
         for (int i = 0; i < 3; i++)
         {
-            ItemComponentCoombination ICC = new ItemComponentCoombination();
+            ItemComponentCombination ICC = new ItemComponentCombination();
 
             // Create ICBP array
             ICC.ICBPArray = new ItemComponentByPosition[11, 11];

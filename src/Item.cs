@@ -19,7 +19,7 @@ public abstract class Item : MonoBehaviour
     /// <summary>
     /// Index 0 holds the smallest size and index 4 the largest; curSize always stays in 0..4.
     /// </summary>
-    public ItemComponentCoombination[] ICCArray { get; set; } // Size, ItemComponentList
+    public ItemComponentCombination[] ICCArray { get; set; } // Size, ItemComponentList
     public ItemOnShelf ParentItemOnShelf { get; set; }
 
     public string itemName;
@@ -93,10 +93,10 @@ public abstract class Item : MonoBehaviour
     /// </summary>
     public void InitializeItem()
     {
-        ICCArray = new ItemComponentCoombination[5];
+        ICCArray = new ItemComponentCombination[5];
         for (int i = 0; i < 5; i++) // 0th Index -> The smallest item -> 4th Index -> The largest item
         {
-            ItemComponentCoombination newICC = new ItemComponentCoombination();
+            ItemComponentCombination newICC = new ItemComponentCombination();
 
             newICC.ICBPArray = new ItemComponentByPosition[11, 11];
             for (int j = 0; j < 11; j++)

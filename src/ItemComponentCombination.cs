@@ -56,7 +56,7 @@ public class ItemComponent
 /// <summary>
 /// The grid is assumed to be 11 by 11, and every cell must hold an ICBP with a non-null list.
 /// </summary>
-public class ItemComponentCoombination
+public class ItemComponentCombination
 {
     private List<GameObject> loadedICList = new List<GameObject>();
     public ItemComponentByPosition[,] ICBPArray { get; set; }
