@@ -84,7 +84,7 @@ using UnityEngine;
                 // World point from the item camera goes to screen space, then into the UI camera's
                 // world space, so the handle tracks the item on the overlay canvas.
                 Vector2 screenPos = curCam.WorldToScreenPoint(handlePos);
-                Vector2 UIPos = (Vector2)UICamera.ScreenToWorldPoint(screenPos);
+                Vector2 UIPos = UICamera.ScreenToWorldPoint(screenPos);
 
                 if (curItemType == ItemScalingType.HORIZONTAL)
                 {

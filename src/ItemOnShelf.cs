@@ -86,7 +86,7 @@ public class ItemOnShelf :
 
         // Padding is a percentage of screen width taken from vm.w; e.g. w = 2 on a 1920 px screen
         // gives 38.4 px on each edge.
-        float padding = vm.w * (float) Screen.width * 0.01f;
+        float padding = vm.w * Screen.width * 0.01f;
         minX = padding;
         minY = padding;
         maxX = Screen.width - padding;
