@@ -189,7 +189,7 @@ using UnityEngine;
                 {
                     UICloseASRC.Play();
                 }
-                st.ReturnCurSeletctedItemToShelf();
+                st.ReturnCurSelectedItemToShelf();
 
                 if(gm != null)
                 {

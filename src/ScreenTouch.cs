@@ -421,7 +421,7 @@ public class ScreenTouch : MonoBehaviour
     /// <description>
     /// Return current selected item to shelf when it is over selectable range.
     /// </description>
-    public void ReturnCurSeletctedItemToShelf()
+    public void ReturnCurSelectedItemToShelf()
     {
         if (curSelectedItem != null)
         {
