@@ -100,19 +100,19 @@ public class MoveHandle : MonoBehaviour, IBeginDragHandler, IDragHandler, IEndDr
             float ratio = (defaultCameraSize / curCam.orthographicSize) * (curCam.rect.height / defaultViewportSize);
             transform.localScale = defaultHandleScale * (1 + ratio) / 2;
 
-            Vector2 pivotCenterToWorldPosition = curCam.WorldToViewportPoint(handlePos);
+            Vector2 pivotCenterToViewportPos = curCam.WorldToViewportPoint(handlePos);
             if (!GetActive())
             {
                 // Uses strict bounds to show the handle and inclusive bounds to hide it, so a
                 // handle exactly on the edge stays hidden.
-                if (pivotCenterToWorldPosition.x < 1f && pivotCenterToWorldPosition.x > 0f && pivotCenterToWorldPosition.y < 1f && pivotCenterToWorldPosition.y > 0f)
+                if (pivotCenterToViewportPos.x < 1f && pivotCenterToViewportPos.x > 0f && pivotCenterToViewportPos.y < 1f && pivotCenterToViewportPos.y > 0f)
                 {
                     ChangeActive(true);
                 }
             }
             else
             {
-                if (pivotCenterToWorldPosition.x >= 1f || pivotCenterToWorldPosition.x <= 0f || pivotCenterToWorldPosition.y >= 1f || pivotCenterToWorldPosition.y <= 0f)
+                if (pivotCenterToViewportPos.x >= 1f || pivotCenterToViewportPos.x <= 0f || pivotCenterToViewportPos.y >= 1f || pivotCenterToViewportPos.y <= 0f)
                 {
                     ChangeActive(false);
                 }
@@ -180,13 +180,13 @@ public class MoveHandle : MonoBehaviour, IBeginDragHandler, IDragHandler, IEndDr
         pos = new Vector3(pos.x, pos.y, floatingPosZ);
 
         Vector2 itemSize = curItem.GetComponent<RectTransform>().sizeDelta;
-        Transform pivotPicker = curItem.transform.parent;
+        Transform worldTrans = curItem.transform.parent;
 
         // Adding 0.5 before the int cast rounds to the nearest cell for positive values. The clamp
         // keeps the whole item inside the GRID_SIZE area from the parent's corner, and the outer
         // cast snaps the clamped value back to an integer.
-        float newX = (int)Mathf.Clamp((int)(pos.x - localTouchPos.x + 0.5f), pivotPicker.position.x, pivotPicker.position.x + ScreenTouch.GRID_SIZE - itemSize.x);
-        float newY = (int)Mathf.Clamp((int)(pos.y - localTouchPos.y + 0.5f), pivotPicker.position.y, pivotPicker.position.y + ScreenTouch.GRID_SIZE - itemSize.y);
+        float newX = (int)Mathf.Clamp((int)(pos.x - localTouchPos.x + 0.5f), worldTrans.position.x, worldTrans.position.x + ScreenTouch.GRID_SIZE - itemSize.x);
+        float newY = (int)Mathf.Clamp((int)(pos.y - localTouchPos.y + 0.5f), worldTrans.position.y, worldTrans.position.y + ScreenTouch.GRID_SIZE - itemSize.y);
 
         curItem.position = new Vector3(newX, newY, 0f);
     }
