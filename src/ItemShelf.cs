@@ -21,8 +21,7 @@ public class ItemShelf : MonoBehaviour {
 		int childCount = transform.childCount;
 		itemOnShelfList = new List<ItemOnShelf>();
 		for (int i = 0; i < childCount; i++){
-			ItemOnShelf i_iOnShelf = transform.GetChild(i).GetComponent<ItemOnShelf>();
-			itemOnShelfList.Add(i_iOnShelf);
+			itemOnShelfList.Add(transform.GetChild(i).GetComponent<ItemOnShelf>());
 		}
 	}
 	public void AddItemOnList(GameObject obj, int maxCount)
