@@ -144,9 +144,9 @@ public abstract class Item : MonoBehaviour
                 int posX = int.Parse(line.Substring(0, 2));
                 int posY = int.Parse(line.Substring(2, 2));
 
-                foreach (string line2 in line.Substring(5).Split(' '))
+                foreach (string entry in line.Substring(5).Split(' '))
                 {
-                    ItemComponent curITC = new ItemComponent(Resources.Load<Texture2D>("Textures/IC/" + line2.Substring(0, 4)), line2.Substring(0, 4));
+                    ItemComponent curITC = new ItemComponent(Resources.Load<Texture2D>("Textures/IC/" + entry.Substring(0, 4)), entry.Substring(0, 4));
                     ICCArray[curSizeToLoadIn].ICBPArray[posX, posY].ICList.Add(curITC);
                 }
             }
