@@ -32,13 +32,13 @@ public class ColorManager : MonoBehaviour
             GameObject gameManager = GameObject.Find("Game Manager");
             if (gameManager.GetComponent<GoalManager>())
             {
-                GoalManager gluggageRoomGameManager = gameManager.GetComponent<GoalManager>();
+                GoalManager goalManager = gameManager.GetComponent<GoalManager>();
                 // Grid alpha 0.235294118 is 60/255, so the achieved grid stays translucent over
                 // the theme colour.
-                gluggageRoomGameManager.achievedGridColor = new Color(mainColor.r, mainColor.g, mainColor.b, 0.235294118f);
-                gluggageRoomGameManager.achievedItemColor = mainColor;
+                goalManager.achievedGridColor = new Color(mainColor.r, mainColor.g, mainColor.b, 0.235294118f);
+                goalManager.achievedItemColor = mainColor;
                 // Direction alpha 0.784313725 is 200/255.
-                gluggageRoomGameManager.achievedDirectionColor = new Color(mainColor.r, mainColor.g, mainColor.b, 0.784313725f);
+                goalManager.achievedDirectionColor = new Color(mainColor.r, mainColor.g, mainColor.b, 0.784313725f);
             }
             if (gameManager.GetComponent<ScriptManager>())
             {
