@@ -118,10 +118,10 @@ public class UITextManager : MonoBehaviour
         string[] rawDict = rawText.TrimEnd('\r', '\n').Split('\n');
         for (int t = 0; t < rawDict.Length; t++)
         {
-            int seperatorIndex = rawDict[t].IndexOf(" ");
+            int separatorIndex = rawDict[t].IndexOf(" ");
             // A line without a space gives IndexOf -1, which makes Substring throw. A repeated key
             // makes Add throw.
-            textDict.Add(rawDict[t].Substring(0, seperatorIndex), rawDict[t].Substring(seperatorIndex + 1).Replace("\\n", "\n"));
+            textDict.Add(rawDict[t].Substring(0, separatorIndex), rawDict[t].Substring(separatorIndex + 1).Replace("\\n", "\n"));
         }
 
         return textDict;
