@@ -309,10 +309,10 @@ public abstract class StageManager : MonoBehaviour
             asrc.Play();
         }
 
-        Animator backgroundMusicASRC = GameObject.Find("Background Music ASRC").GetComponent<Animator>();
-        if(backgroundMusicASRC != null)
+        Animator backgroundMusicAnimator = GameObject.Find("Background Music ASRC").GetComponent<Animator>();
+        if(backgroundMusicAnimator != null)
         {
-            backgroundMusicASRC.SetTrigger("Fade-out");
+            backgroundMusicAnimator.SetTrigger("Fade-out");
         }
     }
 
@@ -482,13 +482,13 @@ public abstract class StageManager : MonoBehaviour
         {
             childImage.enabled = enabled;
         }
-        foreach (Text childImage in target.GetComponentsInChildren<Text>())
+        foreach (Text childText in target.GetComponentsInChildren<Text>())
         {
-            childImage.enabled = enabled;
+            childText.enabled = enabled;
         }
-        foreach (Camera childImage in target.GetComponentsInChildren<Camera>())
+        foreach (Camera childCamera in target.GetComponentsInChildren<Camera>())
         {
-            childImage.enabled = enabled;
+            childCamera.enabled = enabled;
         }
     }
 
