@@ -387,8 +387,7 @@ public abstract class StageManager : MonoBehaviour
         // If there's blinking sound, play the sound
         if (sound != null)
         {
-            GameObject audioPlayerObj = GameObject.Find("Blinking ASRC");
-            AudioSource audioPlayer = audioPlayerObj.GetComponent<AudioSource>();
+            AudioSource audioPlayer = GameObject.Find("Blinking ASRC").GetComponent<AudioSource>();
             audioPlayer.clip = sound;
             audioPlayer.Play();
         }
@@ -430,8 +429,7 @@ public abstract class StageManager : MonoBehaviour
         // If there's blinking sound, play the sound
         if (sound != null)
         {
-            GameObject audioPlayerObj = GameObject.Find("Blinking ASRC");
-            AudioSource audioPlayer = audioPlayerObj.GetComponent<AudioSource>();
+            AudioSource audioPlayer = GameObject.Find("Blinking ASRC").GetComponent<AudioSource>();
             audioPlayer.clip = sound;
             audioPlayer.Play();
         }
