@@ -274,10 +274,7 @@ public class ScriptManager : MonoBehaviour {
         string _script = ((TextAsset)Resources.Load(SCRIPT_FILE_LOCATION + localization + "/" + scriptFileName)).text;
         // Carriage returns and the closing newline are dropped, so CRLF files and files ending in
         // a newline give the same lines.
-        string[] newLinedScript = _script.Replace("\r", "").TrimEnd('\n').Split('\n');
-
-
-        return newLinedScript;
+        return _script.Replace("\r", "").TrimEnd('\n').Split('\n');
     }
     /// <summary>
     /// Static method that returns text splitter by newlines.
@@ -294,10 +291,7 @@ public class ScriptManager : MonoBehaviour {
 
 
         string _script = ((TextAsset)Resources.Load(SCRIPT_FILE_LOCATION + localization + "/" + fileName)).text;
-        string[] newLinedScript = _script.Replace("\r", "").TrimEnd('\n').Split('\n');
-
-
-        return newLinedScript;
+        return _script.Replace("\r", "").TrimEnd('\n').Split('\n');
     }
 
     /// <summary>
