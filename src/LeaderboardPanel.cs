@@ -146,21 +146,21 @@ public class LeaderboardPanel : MainMenuPanel
                 targetStageInfo.SetStageName(targetStageName);
                 if (stageInfoList.Exists(x => x.Equals(targetStageInfo)))
                 {
-                    StageInfo cleardStageInfo = stageInfoList.Find(x => x.Equals(targetStageInfo));
-                    if (cleardStageInfo.GetIsCleared())
+                    StageInfo savedStageInfo = stageInfoList.Find(x => x.Equals(targetStageInfo));
+                    if (savedStageInfo.GetIsCleared())
                     {
-                        float clearTime = cleardStageInfo.GetClearTime();
-                        int usedItemNum = cleardStageInfo.GetUsedItemNum();
-                        int stageTotalItemNum = cleardStageInfo.GetTotalItemNum();
+                        float clearTime = savedStageInfo.GetClearTime();
+                        int usedItemNum = savedStageInfo.GetUsedItemNum();
+                        int stageTotalItemNum = savedStageInfo.GetTotalItemNum();
                         string clearTimeText = (int)clearTime / 60 + "m " + (int)clearTime % 60 + "s";
-                        string cleardStageString = clearTimeText + ", " + usedItemNum + "/" + stageTotalItemNum;
-                        if (targetStageName.Equals(StageManager.ENDING_STAGE_NAME)) { cleardStageString = "Ending!!"; }
-                        scoreButton.SetScoreButtonStatus(true, cleardStageString);
+                        string clearedStageString = clearTimeText + ", " + usedItemNum + "/" + stageTotalItemNum;
+                        if (targetStageName.Equals(StageManager.ENDING_STAGE_NAME)) { clearedStageString = "Ending!!"; }
+                        scoreButton.SetScoreButtonStatus(true, clearedStageString);
 
                         //* Total auto score 계산 (for leaderboard)
-                        fpClearTime += cleardStageInfo.GetFirstClearTime();
+                        fpClearTime += savedStageInfo.GetFirstClearTime();
                         bpClearTime += clearTime;
-                        fpUsedItemNum += cleardStageInfo.GetFirstUsedItemNum();
+                        fpUsedItemNum += savedStageInfo.GetFirstUsedItemNum();
                         bpUsedItemNum += usedItemNum;
                         totalItemNum += stageTotalItemNum;
                     }
