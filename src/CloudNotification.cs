@@ -41,10 +41,10 @@ public class CloudNotification : MonoBehaviour
         dict = new Dictionary<string, string>();
         for (int t = 0; t < rawDict.Length; t++)
         {
-            int seperatorIndex = rawDict[t].IndexOf(" ");
+            int separatorIndex = rawDict[t].IndexOf(" ");
 
-            string key = rawDict[t].Substring(0, seperatorIndex);
-            string value = rawDict[t].Substring(seperatorIndex + 1).Replace("\\n", "\n");
+            string key = rawDict[t].Substring(0, separatorIndex);
+            string value = rawDict[t].Substring(separatorIndex + 1).Replace("\\n", "\n");
             dict.Add(key, value);
         }
     }
