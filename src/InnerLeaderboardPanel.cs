@@ -97,15 +97,15 @@ public class InnerLeaderboardPanel : MonoBehaviour
     {
         Transform content;
         GameObject myInnerPanel, gpgsWarningText;
-        Text fpMyRank, myUsedItemNum, myClearTime;
+        Text myRank, myUsedItemNum, myClearTime;
 
         if (type == LeaderboardType.FIRST_PLAY) {
             content = fpContent; myInnerPanel = fpMyInnerPanel; gpgsWarningText = fpGPGSWarningText;
-            myUsedItemNum = this.fpMyUsedItemNum; myClearTime = this.fpMyClearTime; fpMyRank = this.fpMyRank;
+            myUsedItemNum = this.fpMyUsedItemNum; myClearTime = this.fpMyClearTime; myRank = this.fpMyRank;
         }
         else {
             content = bpContent; myInnerPanel = bpMyInnerPanel; gpgsWarningText = bpGPGSWarningText;
-            myUsedItemNum = this.bpMyUsedItemNum; myClearTime = this.bpMyClearTime; fpMyRank = this.bpMyRank;
+            myUsedItemNum = this.bpMyUsedItemNum; myClearTime = this.bpMyClearTime; myRank = this.bpMyRank;
         }
 
         //* Destroy existing leaderboard items
@@ -161,7 +161,7 @@ public class InnerLeaderboardPanel : MonoBehaviour
             myInnerPanel.SetActive(true);
             gpgsWarningText.SetActive(false);
 
-            fpMyRank.text = data.PlayerScore.rank.ToString();
+            myRank.text = data.PlayerScore.rank.ToString();
             int usedItemNum = (int)data.PlayerScore.value / (GPGSManager.MAX_CLEAR_TIME + 1);
             int clearTime = (int)data.PlayerScore.value % (GPGSManager.MAX_CLEAR_TIME + 1);
             myUsedItemNum.text = usedItemNum + " / " + totalItemNum;
