@@ -171,20 +171,20 @@ public class MainMenuManager : MonoBehaviour
         }
 
         // Post pending leaderboard scores
-        int boardFlags = -1;
+        int lboardType = -1;
 
         if (PlayerPrefs.GetInt(SaveAndLoad.FIRST_LBOARD_TO_BE_UPDATED, 0) == 1)
-            boardFlags = 0;
+            lboardType = (int)LeaderboardType.FIRST_PLAY;
         if (PlayerPrefs.GetInt(SaveAndLoad.BEST_LBOARD_TO_BE_UPDATED, 0) == 1)
-            boardFlags = (boardFlags == 0) ? 2 : 1;
+            lboardType = (lboardType == (int)LeaderboardType.FIRST_PLAY) ? (int)LeaderboardType.BOTH : (int)LeaderboardType.BEST_PLAY;
 
-        if (boardFlags != -1)
+        if (lboardType != -1)
         {
             GPGSManager gpgsManager = GPGSManager.GetInstance();
 
             if (gpgsManager.GetAuthenticated(false))
             {
-                gpgsManager.PostScore(boardFlags, stageInfoList);
+                gpgsManager.PostScore(lboardType, stageInfoList);
             }
         }
     }
