@@ -224,7 +224,7 @@ public class GPGSManager : MonoBehaviour
 				List<StageInfo> tempStageInfoList = new List<StageInfo>(localStageInfoList);
 				List<StageInfo> finalStageInfoList = new List<StageInfo>();
 				bool isAllCleared = false;
-				bool pEndingPlayed = false;
+				bool endingPlayed = false;
 
 				foreach(StageInfo cloudStageInfo in cloudStageInfoList)
 				{
@@ -285,7 +285,7 @@ public class GPGSManager : MonoBehaviour
 					}
 					else if (finalStageInfo.GetStageName().Equals(StageManager.ENDING_STAGE_NAME))
 					{
-						pEndingPlayed = finalStageInfo.GetIsCleared();
+						endingPlayed = finalStageInfo.GetIsCleared();
 					}
 				}
 
@@ -299,13 +299,13 @@ public class GPGSManager : MonoBehaviour
 					}
 					else if (tempStageInfo.GetStageName().Equals(StageManager.ENDING_STAGE_NAME))
 					{
-						pEndingPlayed = tempStageInfo.GetIsCleared();
+						endingPlayed = tempStageInfo.GetIsCleared();
 					}
 				}
 
 				string updateTime = SaveAndLoad.GetCurrentTime();
 
-				UpdateLocalStageInfoList(finalStageInfoList, updateTime, isAllCleared, pEndingPlayed, showCloudNoti, Callback);
+				UpdateLocalStageInfoList(finalStageInfoList, updateTime, isAllCleared, endingPlayed, showCloudNoti, Callback);
 				UpdateCloudStageInfoList(finalStageInfoList, updateTime, metadata, OnSavedGameWritten, showCloudNoti);
 			}
 		}
