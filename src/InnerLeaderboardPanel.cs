@@ -71,7 +71,7 @@ public class InnerLeaderboardPanel : MonoBehaviour
     /// </summary>
     public void OnModeButtonClicked(int type)
     {
-        if (type == 0)
+        if (type == (int)LeaderboardType.FIRST_PLAY)
         {
             fpButton.interactable = false; fpButtonImage.color = selectedImageColor; fpButtonText.color = selectedTextColor;
             bpButton.interactable = true; bpButtonImage.color = idleImageColor; bpButtonText.color = idleTextColor;
