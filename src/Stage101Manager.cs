@@ -212,13 +212,13 @@ public class Stage101Manager : StageManager
 
         yield return new WaitForSeconds(0.3f);
 
-        string temp1 = string.Empty;
+        string arrows = string.Empty;
 
         // The first line gets 3 more arrows than the others: 27 instead of 24.
         for (int i = 0; i < symbolNum + 3; i++)
         {
-            temp1 += ">";
-            scriptText.text = str1 + " " + temp1;
+            arrows += ">";
+            scriptText.text = str1 + " " + arrows;
             scriptASRC.Play();
             yield return new WaitForSeconds(0.01f);
         }
@@ -240,12 +240,12 @@ public class Stage101Manager : StageManager
 
         yield return new WaitForSeconds(0.35f);
 
-        temp1 = string.Empty;
+        arrows = string.Empty;
 
         for (int i = 0; i < symbolNum; i++)
         {
-            temp1 += ">";
-            scriptText.text = str2 + " " + temp1;
+            arrows += ">";
+            scriptText.text = str2 + " " + arrows;
             scriptASRC.Play();
             yield return new WaitForSeconds(0.02f);
         }
@@ -266,14 +266,14 @@ public class Stage101Manager : StageManager
 
         yield return new WaitForSeconds(0.25f);
 
-        temp1 = string.Empty;
+        arrows = string.Empty;
 
         // Arrows slow down as the line fills: 0.01 s for the first 10, 0.2 s to the 19th, 0.5 s
         // for the 20th to 22nd, 0.8 s for the last two.
         for (int i = 0; i < symbolNum; i++)
         {
-            temp1 += ">";
-            scriptText.text = str3 + " " + temp1;
+            arrows += ">";
+            scriptText.text = str3 + " " + arrows;
             scriptASRC.Play();
             if (i < 10)
             {
