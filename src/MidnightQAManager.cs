@@ -29,14 +29,14 @@ public class MidnightQAManager
     }
 
 
-    public QA GetNextQA(QA curQA, int answer)
+    public QA GetNextQA(QA qa, int answer)
     {
-        string nextScriptNum = curQA.nextScriptNum[answer - 1];
+        string nextScriptNum = qa.nextScriptNum[answer - 1];
         if (nextScriptNum.Length > 3)
             nextScriptNum = nextScriptNum.Substring(0, 3);
 
         QA next = QADict[nextScriptNum];
-        curQA = next;
+        qa = next;
 
         return next;
     }
