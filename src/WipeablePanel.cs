@@ -35,7 +35,7 @@ public class WipeablePanel : MonoBehaviour, IBeginDragHandler, IDragHandler, IEn
     private RectTransform rt;
     private Camera mainCamera;
 
-    private MidnightManager midnightManger;
+    private MidnightManager midnightManager;
 
     private bool outOfBounds = false;
 
@@ -46,7 +46,7 @@ public class WipeablePanel : MonoBehaviour, IBeginDragHandler, IDragHandler, IEn
 
     void Start(){
         mainCamera = GameObject.Find("Midnight Camera").GetComponent<Camera>();
-        midnightManger = GameObject.Find("Midnight Manager").GetComponent<MidnightManager>();
+        midnightManager = GameObject.Find("Midnight Manager").GetComponent<MidnightManager>();
         wipedASRC = GameObject.Find("Wiped ASRC").GetComponent<AudioSource>();
         rt = GetComponent<RectTransform>();
         anim.enabled = false;
@@ -112,7 +112,7 @@ public class WipeablePanel : MonoBehaviour, IBeginDragHandler, IDragHandler, IEn
         }
         else
         {
-            midnightManger.wipingSuccess = false;
+            midnightManager.wipingSuccess = false;
         }
 
         //초기 위치 설정
@@ -172,7 +172,7 @@ public class WipeablePanel : MonoBehaviour, IBeginDragHandler, IDragHandler, IEn
         float randomPitch = 1f + Random.Range(-0.2f, 0.2f);
         wipedASRC.pitch = randomPitch;
         wipedASRC.Play();
-        midnightManger.OnZoomInTextDestroyed();
+        midnightManager.OnZoomInTextDestroyed();
         outOfBounds = true;
         wipeableText.SetActive(false);
         anim.enabled = true;

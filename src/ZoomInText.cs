@@ -1,12 +1,12 @@
 using UnityEngine;
 
 public class ZoomInText : MonoBehaviour {
-    private MidnightManager midnightManger;
+    private MidnightManager midnightManager;
 
     void Start(){
         if (GameObject.Find("Midnight Manager"))
         {
-            midnightManger = GameObject.Find("Midnight Manager").GetComponent<MidnightManager>();
+            midnightManager = GameObject.Find("Midnight Manager").GetComponent<MidnightManager>();
         }
     }
 	/// <summary>
@@ -14,9 +14,9 @@ public class ZoomInText : MonoBehaviour {
 	/// </summary>
 	public void DestroyIt()
 	{
-        if (midnightManger != null)
+        if (midnightManager != null)
         {
-            midnightManger.OnZoomInTextDestroyed();
+            midnightManager.OnZoomInTextDestroyed();
         }
 		Destroy(gameObject);
 	}
