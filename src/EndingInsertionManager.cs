@@ -36,11 +36,11 @@ public class EndingInsertionManager : MonoBehaviour
         string[] data = textAssetData.Substring(0, textAssetData.Length ).Split('\n');
 
         List<EndingInsertionTextInfo> newEndingInsertionTextList = new List<EndingInsertionTextInfo>();
-        foreach (string index in data)
+        foreach (string line in data)
         {
             // Fields are startTime/x/y/text/multiplier, for example "2.5/0.25/-0.1/Hello/1.5". The
             // text cannot contain '/'. Numbers are read with a '.' decimal point whatever the culture.
-            string[] element = index.Split('/');
+            string[] element = line.Split('/');
             EndingInsertionTextInfo zoomInText = new EndingInsertionTextInfo(float.Parse(element[0], CultureInfo.InvariantCulture), float.Parse(element[1], CultureInfo.InvariantCulture), float.Parse(element[2], CultureInfo.InvariantCulture), element[3], float.Parse(element[4], CultureInfo.InvariantCulture));
             newEndingInsertionTextList.Add(zoomInText);
         }
