@@ -64,11 +64,11 @@ namespace Cinemachine.Utility
                 return Vector2.zero;
 
             // Work in local space
-            Quaternion outputOrient = Quaternion.Inverse(orient);
+            Quaternion toLocal = Quaternion.Inverse(orient);
             // Both vectors are moved into orient's local space, so the result is an increment
             // relative to orient.
-            Vector3 up = outputOrient * worldUp;
-            lookAtDir = outputOrient * lookAtDir;
+            Vector3 up = toLocal * worldUp;
+            lookAtDir = toLocal * lookAtDir;
 
             float yaw = 0;
             Vector3 lookDir = lookAtDir.ProjectOntoPlane(up);
