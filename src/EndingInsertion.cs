@@ -44,7 +44,6 @@ public class EndingInsertion : MonoBehaviour
         // (480, -108).
         float x = originalPos.x * Screen.width;
         float y = originalPos.y * Screen.height;
-        Vector2 newPos = new Vector2(x, y);
-        return newPos;
+        return new Vector2(x, y);
     }
 }

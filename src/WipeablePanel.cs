@@ -169,8 +169,7 @@ public class WipeablePanel : MonoBehaviour, IBeginDragHandler, IDragHandler, IEn
     public void OnOutOfBounds()
     {
         // Pitch varies by up to 20% either way so repeated wipes sound different.
-        float randomPitch = 1f + Random.Range(-0.2f, 0.2f);
-        wipedASRC.pitch = randomPitch;
+        wipedASRC.pitch = 1f + Random.Range(-0.2f, 0.2f);
         wipedASRC.Play();
         midnightManager.OnZoomInTextDestroyed();
         outOfBounds = true;

@@ -113,9 +113,7 @@ namespace Cinemachine.Utility
             Quaternion pitch = Quaternion.AngleAxis(rot.x, Vector3.right);
             // Yaw multiplies on the left, so it turns about worldUp in world space. Pitch
             // multiplies on the right, so it turns about orient's own right axis.
-            Quaternion result = Quaternion.AngleAxis(rot.y, worldUp) * orient * pitch;
-
-            return result;
+            return Quaternion.AngleAxis(rot.y, worldUp) * orient * pitch;
         }
     }
 }
