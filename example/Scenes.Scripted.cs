@@ -1,4 +1,4 @@
-// The scripted stages (jobs T1-T9): each StageManager subclass in a stage built with the shared recipe (Scenes.Stage), plus
+// The scripted stages: each StageManager subclass in a stage built with the shared recipe (Scenes.Stage), plus
 // only what its manager reads: guide panels, blinking lists, the loading animator, memories, cracks, colour managers, view labels.
 using System.Collections.Generic;
 using UnityEngine;

@@ -1,4 +1,4 @@
-// Main menu jobs M1-M6 through the player's "Main Scene", then the rules they rest on.
+// The main menu through the player's "Main Scene", then the rules it rests on.
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
@@ -61,7 +61,7 @@ public class MainMenuTests
 
     class Meta : ISavedGameMetadata { public string Filename => SaveAndLoad.STAGE_INFO_PACKAGE; }
 
-    // ---- one test per job ----
+    // ---- one test per part of the menu ----
 
     [Fact]
     public void M1_FirstStart_AddsFirstStage_SignsIn_AndSavesToTheCloud()

@@ -1,4 +1,4 @@
-// The midnight interludes (N1), their events (N2) and the ending (N3), through the player's scenes.
+// The midnight interludes, their events and the ending, through the player's scenes.
 using System.Collections.Generic;
 using System.Linq;
 using UnityEngine;

@@ -1,4 +1,4 @@
-// The scripted stages (jobs T1-T9) played in the player's scenes, then the rules they rest on: the blink coroutines' end
+// The scripted stages played in the player's scenes, then the rules they rest on: the blink coroutines' end
 // states, MidnightQAManager's parse and GetNextQA, ValidateQA.
 using System;
 using System.Collections.Generic;

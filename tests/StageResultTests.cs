@@ -1,4 +1,4 @@
-// Stage results, script lines, hints, home and settings in the player's Stage202 and Stage806 (jobs S5-S8), and the rules they rest on.
+// Stage results, script lines, hints, home and settings in the player's Stage202 and Stage806, and the rules they rest on.
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;

@@ -1,4 +1,4 @@
-// Stage play in the player's Stage202 (NormalStageManager): the stage played through, jobs S1-S4, and the rules they rest on.
+// Stage play in the player's Stage202 (NormalStageManager): the stage played through and the rules it rests on.
 using System.Collections.Generic;
 using System.Globalization;
 using System.IO;
