@@ -91,7 +91,7 @@ public class MainMenuManager : MonoBehaviour
         Debug.Log("Current Language: " + localization);
 
         if (string.IsNullOrEmpty(localization))
-            localization = SaveAndLoad.GetLocalFromSystemLang();
+            localization = SaveAndLoad.GetLocalizationFromSystemLang();
 
         ChangeLocalization(localization);
 

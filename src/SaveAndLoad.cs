@@ -83,7 +83,7 @@ public class SaveAndLoad : MonoBehaviour
         return System.DateTime.Now.ToUniversalTime().ToString();
     }
 
-    public static string GetLocalFromSystemLang()
+    public static string GetLocalizationFromSystemLang()
     {
         string result;
 

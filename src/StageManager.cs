@@ -237,13 +237,13 @@ public abstract class StageManager : MonoBehaviour
 
             if (firstCleared || isLastPlayableStageCleared || lboardTestMode != -1) // 05-23 : 첫 클리어 || 마지막 플레이 가능 스테이지를 클리어한 경우 리더보드 업데이트
             {
-                // Leaderboard set: 2 for the first clear of the last playable stage, 1 for a later
-                // best on it once all stages are cleared, 0 otherwise; lboardTestMode, when not
-                // -1, overrides all of these.
-                int lboardSetNo = 0;
+                // Leaderboard set: BOTH for the first clear of the last playable stage, BEST_PLAY for
+                // a later best on it once all stages are cleared, FIRST_PLAY otherwise;
+                // lboardTestMode, when not -1, overrides all of these.
+                int lboardSetNo = (int)LeaderboardType.FIRST_PLAY;
                 if (isLastPlayableStageCleared)
                 {
-                    lboardSetNo = firstCleared ? 2 : 1;
+                    lboardSetNo = firstCleared ? (int)LeaderboardType.BOTH : (int)LeaderboardType.BEST_PLAY;
                 }
                 // for Stage 703 test
                 if (lboardTestMode != -1)
