@@ -64,7 +64,7 @@ public class MainMenuTests
     // ---- one test per part of the menu ----
 
     [Fact]
-    public void M1_FirstStart_AddsFirstStage_SignsIn_AndSavesToTheCloud()
+    public void FirstStart_AddsFirstStage_SignsIn_AndSavesToTheCloud()
     {
         string dir = Play.Start("Main Scene");
         Assert.Equal("Player, welcome!", Text("Notification Text"));
@@ -78,7 +78,7 @@ public class MainMenuTests
     }
 
     [Fact]
-    public void M2_MainButtonsOpenPanels_BackAndEscapeReturn_ClosePanelQuits()
+    public void MainButtonsOpenPanels_BackAndEscapeReturn_ClosePanelQuits()
     {
         Play.Start("Main Scene");
         // Chosen before the opening has shown every button: the rest stay hidden while it closes.
@@ -102,7 +102,7 @@ public class MainMenuTests
     }
 
     [Fact]
-    public void M3_PlayPanel_ShowsRows_ChangesDays_AndOpensAnUnlockedStage()
+    public void PlayPanel_ShowsRows_ChangesDays_AndOpensAnUnlockedStage()
     {
         Play.Start("Main Scene", Seed(AllStages().Take(7).Append(S("Stage202", false)).ToList()));
         Open("Play Button");
@@ -126,7 +126,7 @@ public class MainMenuTests
     }
 
     [Fact]
-    public void M4_Scores_Total_AndTheInnerLeaderboardRows()
+    public void Scores_Total_AndTheInnerLeaderboardRows()
     {
         string users = "\"Users\":{\"u1\":\"Alice\",\"u2\":\"Bob\"}";
         string scores = "\"Scores\":{\"" + Board1 + "\":{\"u1\":480003600,\"u2\":400000100,\"local-player\":490005000},\"" + Board2 + "\":{\"u1\":475003000}}";
@@ -153,7 +153,7 @@ public class MainMenuTests
     }
 
     [Fact]
-    public void M5_HowTo_SectionOpensGuide_PagesWalk_DoneReturns()
+    public void HowTo_SectionOpensGuide_PagesWalk_DoneReturns()
     {
         Play.Start("Main Scene");
         Open("How To Button");
@@ -175,7 +175,7 @@ public class MainMenuTests
     }
 
     [Fact]
-    public void M6_LanguageRetextsEverything_SFXAndVolumesAreSet()
+    public void LanguageRetextsEverything_SFXAndVolumesAreSet()
     {
         Play.Start("Main Scene");
         Play.Run("wait 1.6", "click Language Button", "wait 0.1");
@@ -209,7 +209,7 @@ public class MainMenuTests
         Assert.Empty(PlayerPrefs.All);
     }
 
-    // ---- M1's rules ----
+    // ---- the start's rules ----
 
     [Theory]
     [InlineData(SystemLanguage.English, null, "Play")]

@@ -40,7 +40,7 @@ public class ScriptedStageTests
     }
 
     [Fact]
-    public void T1Stage101IntroBlinksTypesStatusThenScriptAndTwoGuides()
+    public void Stage101IntroBlinksTypesStatusThenScriptAndTwoGuides()
     {
         Play.Start("Stage101");
         Play.Run("wait 0.05");
@@ -75,7 +75,7 @@ public class ScriptedStageTests
     [Theory]
     [InlineData("Stage102", true)]
     [InlineData("Stage103", false)]
-    public void T2SecondGuideFollowsTheFirstDrop(string stage, bool anyPiece)
+    public void SecondGuideFollowsTheFirstDrop(string stage, bool anyPiece)
     {
         Play.Start(stage);
         Play.Run("wait 0.5");
@@ -94,7 +94,7 @@ public class ScriptedStageTests
     [Theory]
     [InlineData("Stage104")]
     [InlineData("Stage105")]
-    public void T2ScriptTurnsInputOffThenGuideThenResult(string stage)
+    public void ScriptTurnsInputOffThenGuideThenResult(string stage)
     {
         Play.Start(stage);
         Play.Run("wait 0.5");
@@ -110,7 +110,7 @@ public class ScriptedStageTests
     }
 
     [Fact]
-    public void T3Stage106SecondScriptThenOutroBlinkThenResult()
+    public void Stage106SecondScriptThenOutroBlinkThenResult()
     {
         Play.Start("Stage106");
         Play.Run("wait 0.5");
@@ -134,7 +134,7 @@ public class ScriptedStageTests
     [Theory]
     [InlineData("Stage201", false)]
     [InlineData("Stage301", true)]
-    public void T4IntroBlinkThenScriptWithInputBack(string stage, bool guide)
+    public void IntroBlinkThenScriptWithInputBack(string stage, bool guide)
     {
         Play.Start(stage);
         Play.Run("wait 0.05");
@@ -155,7 +155,7 @@ public class ScriptedStageTests
     }
 
     [Fact]
-    public void T4BlinkingStageIntroGuideSecondScriptAndOutro()
+    public void BlinkingStageIntroGuideSecondScriptAndOutro()
     {
         Play.Start("Stage401");
         Play.Run("wait 0.05");
@@ -177,7 +177,7 @@ public class ScriptedStageTests
     }
 
     [Fact]
-    public void T5Stage702EventSwitchesFontColoursAndSound()
+    public void Stage702EventSwitchesFontColoursAndSound()
     {
         Play.Start("Stage702");
         Play.Run("wait 2", "click Script Overlay Panel", "wait 2");
@@ -201,7 +201,7 @@ public class ScriptedStageTests
     }
 
     [Fact]
-    public void T6Stage802MemoriesOnEventLinesThenSecondScriptAndOutro()
+    public void Stage802MemoriesOnEventLinesThenSecondScriptAndOutro()
     {
         Play.Start("Stage802");
         var memories = Enumerable.Range(0, 4).Select(i => Player.Find("Memory " + i)).ToArray();
@@ -234,7 +234,7 @@ public class ScriptedStageTests
     [Theory]
     [InlineData(false, true)]
     [InlineData(true, false)]
-    public void T7Stage803AchievementWhenTheCameraNeverMoved(bool turn, bool unlocked)
+    public void Stage803AchievementWhenTheCameraNeverMoved(bool turn, bool unlocked)
     {
         Play.Start("Stage803");
         Play.Run("wait 0.5");
@@ -247,7 +247,7 @@ public class ScriptedStageTests
     }
 
     [Fact]
-    public void T8Stage807CracksOnEventLinesThenBrighten()
+    public void Stage807CracksOnEventLinesThenBrighten()
     {
         Play.Start("Stage807");
         Play.Run("wait 2");
@@ -270,7 +270,7 @@ public class ScriptedStageTests
     }
 
     [Fact]
-    public void T9QuestionStageAnswersByViewRelabelsAndEnds()
+    public void QuestionStageAnswersByViewRelabelsAndEnds()
     {
         Play.Start("Stage501");
         Play.Run("wait 0.5");

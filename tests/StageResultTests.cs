@@ -46,7 +46,7 @@ public class StageResultTests
     }
 
     [Fact]
-    public void S5Stage806FirstClearSavesPostsAndGoesOn()
+    public void Stage806FirstClearSavesPostsAndGoesOn()
     {
         string dir = Start("Stage806", Cleared(47));
         Play.Run(TapThroughScript);
@@ -82,7 +82,7 @@ public class StageResultTests
     }
 
     [Fact]
-    public void S5AchievementReportsThroughPlayGames()
+    public void AchievementReportsThroughPlayGames()
     {
         string dir = Play.Start("Stage202");
         Play.Run("wait 0.1");
@@ -141,7 +141,7 @@ public class StageResultTests
     }
 
     [Fact]
-    public void S6ScriptTypesAdvancesAndTogglesTheEvent()
+    public void ScriptTypesAdvancesAndTogglesTheEvent()
     {
         Play.Start("Stage202");
         var sm = Play.Get<NormalStageManager>("Game Manager");
@@ -170,7 +170,7 @@ public class StageResultTests
     static string HintText(string name) => Play.Get<Text>(name).text;
 
     [Fact]
-    public void S7HintEarnedThenDrawsAViewsGoal()
+    public void HintEarnedThenDrawsAViewsGoal()
     {
         Begin();
         Play.Run("click Hint Button");
@@ -253,7 +253,7 @@ public class StageResultTests
     static bool Sfx() => SaveAndLoad.LoadDeserializedValue<string>(SaveAndLoad.ENABLE_SFX) == "true";
 
     [Fact]
-    public void S8HomeSettingsSoundAndColours()
+    public void HomeSettingsSoundAndColours()
     {
         Begin();
         // ColorManager's colours on what it finds.

@@ -60,7 +60,7 @@ public class StageTests
     }
 
     [Fact]
-    public void S1ShelfPieceLandsOnWholeCellsOrReturns()
+    public void ShelfPieceLandsOnWholeCellsOrReturns()
     {
         Begin();
         Play.Run(Drop("Circle Overall", 3, 4, 6));
@@ -85,7 +85,7 @@ public class StageTests
 
     // A shelf emptied and filled again after Start counts the slots it holds now.
     [Fact]
-    public void S1RefilledShelfCountsItsNewSlots()
+    public void RefilledShelfCountsItsNewSlots()
     {
         Begin();
         var shelf = Play.Get<ItemShelf>("Item Shelf");
@@ -101,7 +101,7 @@ public class StageTests
     }
 
     [Fact]
-    public void S2PieceSelectsMovesResizesAndDeletes()
+    public void PieceSelectsMovesResizesAndDeletes()
     {
         Begin();
         Play.Run(Drop("Rectangle Overall", 2, 3, 3), Tap(2, 4, 4));
@@ -139,7 +139,7 @@ public class StageTests
     [InlineData("Isosceles Triangle Up Overall", 3f, 5.5f)]
     [InlineData("Right Triangle LB Overall", 0.5f, 5f)]
     [InlineData("Rectangular Corner LB Overall", 0.5f, 5.5f)]
-    public void S2EachShapeGrowsThroughFiveSizesWithItsCollider(string shape, float x, float y)
+    public void EachShapeGrowsThroughFiveSizesWithItsCollider(string shape, float x, float y)
     {
         Begin();
         Play.Run(Drop(shape, 2, 1, 1), Tap(2, 1.7f, 1.7f));
@@ -156,7 +156,7 @@ public class StageTests
 
     // Parts a stage may go without: the close sound (the delete handle still returns the piece), the goal manager (a piece still loads).
     [Fact]
-    public void S2PiecesWorkWithoutOptionalParts()
+    public void PiecesWorkWithoutOptionalParts()
     {
         Begin("UI Close ASRC");
         Play.Run(Drop("Rectangle Overall", 2, 3, 3), Tap(2, 4, 4), "click Delete Handle");
@@ -188,7 +188,7 @@ public class StageTests
     }
 
     [Fact]
-    public void S2RepeatedTapsCycleThroughAStack()
+    public void RepeatedTapsCycleThroughAStack()
     {
         Begin();
         Play.Run(Drop("Rectangle Overall", 2, 3, 3), Drop("Circle Overall", 2, 3, 3));
@@ -203,7 +203,7 @@ public class StageTests
     }
 
     [Fact]
-    public void S3CamerasPanZoomAndTurn()
+    public void CamerasPanZoomAndTurn()
     {
         Begin();
         Camera cam2 = Play.Get<Camera>("World2/Camera");
@@ -230,7 +230,7 @@ public class StageTests
     }
 
     [Fact]
-    public void S4GoalCheckColoursAndSoundsEachView()
+    public void GoalCheckColoursAndSoundsEachView()
     {
         Begin();
         var gm = Play.Get<GoalManager>("Game Manager");
@@ -251,7 +251,7 @@ public class StageTests
     }
 
     [Fact]
-    public void S4HiddenViewsCountAsMatched()
+    public void HiddenViewsCountAsMatched()
     {
         Begin();
         var vp = Play.Get<Viewport>("Game Manager");
